@@ -1,0 +1,567 @@
+// Stands in for the Unity engine's math types (Vector2, Vector3, Quaternion, Color, Rect, Bounds, Ray, Mathf, Random).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		public float x;
+		public float y;
+
+		public Vector2(float p_x, float p_y)
+		{
+			x = p_x;
+			y = p_y;
+		}
+
+		public static Vector2 zero => new Vector2(0f, 0f);
+		public static Vector2 one => new Vector2(1f, 1f);
+
+		public float sqrMagnitude => x * x + y * y;
+		public float magnitude => (float)Math.Sqrt(x * x + y * y);
+
+		public Vector2 normalized
+		{
+			get
+			{
+				float l_mag = magnitude;
+				return l_mag > 1e-5f ? this / l_mag : zero;
+			}
+		}
+
+		public static Vector2 operator +(Vector2 p_a, Vector2 p_b) => new Vector2(p_a.x + p_b.x, p_a.y + p_b.y);
+		public static Vector2 operator -(Vector2 p_a, Vector2 p_b) => new Vector2(p_a.x - p_b.x, p_a.y - p_b.y);
+		public static Vector2 operator -(Vector2 p_a) => new Vector2(-p_a.x, -p_a.y);
+		public static Vector2 operator *(Vector2 p_a, float p_d) => new Vector2(p_a.x * p_d, p_a.y * p_d);
+		public static Vector2 operator *(float p_d, Vector2 p_a) => new Vector2(p_a.x * p_d, p_a.y * p_d);
+		public static Vector2 operator /(Vector2 p_a, float p_d) => new Vector2(p_a.x / p_d, p_a.y / p_d);
+		public static bool operator ==(Vector2 p_a, Vector2 p_b) => (p_a - p_b).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator !=(Vector2 p_a, Vector2 p_b) => !(p_a == p_b);
+		public static implicit operator Vector3(Vector2 p_v) => new Vector3(p_v.x, p_v.y, 0f);
+		public static implicit operator Vector2(Vector3 p_v) => new Vector2(p_v.x, p_v.y);
+
+		public static Vector2 Lerp(Vector2 p_a, Vector2 p_b, float p_t)
+		{
+			p_t = Mathf.Clamp01(p_t);
+			return new Vector2(p_a.x + (p_b.x - p_a.x) * p_t, p_a.y + (p_b.y - p_a.y) * p_t);
+		}
+
+		public static float Dot(Vector2 p_a, Vector2 p_b) => p_a.x * p_b.x + p_a.y * p_b.y;
+		public static float Angle(Vector2 p_a, Vector2 p_b) => Vector3.Angle(p_a, p_b);
+		public static float Distance(Vector2 p_a, Vector2 p_b) => (p_a - p_b).magnitude;
+
+		public override bool Equals(object p_other) => p_other is Vector2 l_v && x.Equals(l_v.x) && y.Equals(l_v.y);
+		public override int GetHashCode() => HashCode.Combine(x, y);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
+	}
+
+	public struct Vector3
+	{
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float p_x, float p_y, float p_z)
+		{
+			x = p_x;
+			y = p_y;
+			z = p_z;
+		}
+
+		public Vector3(float p_x, float p_y)
+		{
+			x = p_x;
+			y = p_y;
+			z = 0f;
+		}
+
+		public static Vector3 zero => new Vector3(0f, 0f, 0f);
+		public static Vector3 one => new Vector3(1f, 1f, 1f);
+		public static Vector3 up => new Vector3(0f, 1f, 0f);
+		public static Vector3 down => new Vector3(0f, -1f, 0f);
+		public static Vector3 left => new Vector3(-1f, 0f, 0f);
+		public static Vector3 right => new Vector3(1f, 0f, 0f);
+		public static Vector3 forward => new Vector3(0f, 0f, 1f);
+		public static Vector3 back => new Vector3(0f, 0f, -1f);
+
+		public float this[int p_index]
+		{
+			get
+			{
+				switch (p_index)
+				{
+					case 0: return x;
+					case 1: return y;
+					case 2: return z;
+					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+				}
+			}
+			set
+			{
+				switch (p_index)
+				{
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+				}
+			}
+		}
+
+		public float sqrMagnitude => x * x + y * y + z * z;
+		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+
+		public Vector3 normalized
+		{
+			get
+			{
+				float l_mag = magnitude;
+				return l_mag > 1e-5f ? this / l_mag : zero;
+			}
+		}
+
+		public void Normalize()
+		{
+			this = normalized;
+		}
+
+		public static Vector3 operator +(Vector3 p_a, Vector3 p_b) => new Vector3(p_a.x + p_b.x, p_a.y + p_b.y, p_a.z + p_b.z);
+		public static Vector3 operator -(Vector3 p_a, Vector3 p_b) => new Vector3(p_a.x - p_b.x, p_a.y - p_b.y, p_a.z - p_b.z);
+		public static Vector3 operator -(Vector3 p_a) => new Vector3(-p_a.x, -p_a.y, -p_a.z);
+		public static Vector3 operator *(Vector3 p_a, float p_d) => new Vector3(p_a.x * p_d, p_a.y * p_d, p_a.z * p_d);
+		public static Vector3 operator *(float p_d, Vector3 p_a) => new Vector3(p_a.x * p_d, p_a.y * p_d, p_a.z * p_d);
+		public static Vector3 operator /(Vector3 p_a, float p_d) => new Vector3(p_a.x / p_d, p_a.y / p_d, p_a.z / p_d);
+		public static bool operator ==(Vector3 p_a, Vector3 p_b) => (p_a - p_b).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator !=(Vector3 p_a, Vector3 p_b) => !(p_a == p_b);
+
+		public static Vector3 Lerp(Vector3 p_a, Vector3 p_b, float p_t)
+		{
+			p_t = Mathf.Clamp01(p_t);
+			return new Vector3(p_a.x + (p_b.x - p_a.x) * p_t, p_a.y + (p_b.y - p_a.y) * p_t, p_a.z + (p_b.z - p_a.z) * p_t);
+		}
+
+		public static float Dot(Vector3 p_a, Vector3 p_b) => p_a.x * p_b.x + p_a.y * p_b.y + p_a.z * p_b.z;
+
+		public static Vector3 Cross(Vector3 p_a, Vector3 p_b) =>
+			new Vector3(p_a.y * p_b.z - p_a.z * p_b.y, p_a.z * p_b.x - p_a.x * p_b.z, p_a.x * p_b.y - p_a.y * p_b.x);
+
+		public static float Angle(Vector3 p_a, Vector3 p_b)
+		{
+			Vector3 l_a = p_a.normalized;
+			Vector3 l_b = p_b.normalized;
+			if (l_a.sqrMagnitude == 0f || l_b.sqrMagnitude == 0f)
+			{
+				return 0f;
+			}
+			return (float)(Math.Acos(Mathf.Clamp(Dot(l_a, l_b), -1f, 1f)) * Mathf.Rad2Deg);
+		}
+
+		public static float Distance(Vector3 p_a, Vector3 p_b) => (p_a - p_b).magnitude;
+		public static Vector3 Scale(Vector3 p_a, Vector3 p_b) => new Vector3(p_a.x * p_b.x, p_a.y * p_b.y, p_a.z * p_b.z);
+
+		public override bool Equals(object p_other) => p_other is Vector3 l_v && x.Equals(l_v.x) && y.Equals(l_v.y) && z.Equals(l_v.z);
+		public override int GetHashCode() => HashCode.Combine(x, y, z);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+	}
+
+	public struct Quaternion
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float p_x, float p_y, float p_z, float p_w)
+		{
+			x = p_x;
+			y = p_y;
+			z = p_z;
+			w = p_w;
+		}
+
+		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+
+		public static Quaternion operator *(Quaternion p_l, Quaternion p_r) => new Quaternion(
+			p_l.w * p_r.x + p_l.x * p_r.w + p_l.y * p_r.z - p_l.z * p_r.y,
+			p_l.w * p_r.y + p_l.y * p_r.w + p_l.z * p_r.x - p_l.x * p_r.z,
+			p_l.w * p_r.z + p_l.z * p_r.w + p_l.x * p_r.y - p_l.y * p_r.x,
+			p_l.w * p_r.w - p_l.x * p_r.x - p_l.y * p_r.y - p_l.z * p_r.z);
+
+		public static Vector3 operator *(Quaternion p_q, Vector3 p_v)
+		{
+			// v + 2w(q x v) + 2 q x (q x v)
+			Vector3 l_q = new Vector3(p_q.x, p_q.y, p_q.z);
+			Vector3 l_t = Vector3.Cross(l_q, p_v) * 2f;
+			return p_v + l_t * p_q.w + Vector3.Cross(l_q, l_t);
+		}
+
+		public static bool operator ==(Quaternion p_a, Quaternion p_b) => Dot(p_a, p_b) > 0.999999f;
+		public static bool operator !=(Quaternion p_a, Quaternion p_b) => !(p_a == p_b);
+
+		public static float Dot(Quaternion p_a, Quaternion p_b) => p_a.x * p_b.x + p_a.y * p_b.y + p_a.z * p_b.z + p_a.w * p_b.w;
+
+		public static Quaternion AngleAxis(float p_angle, Vector3 p_axis)
+		{
+			Vector3 l_axis = p_axis.normalized;
+			double l_half = p_angle * Mathf.Deg2Rad * 0.5;
+			float l_s = (float)Math.Sin(l_half);
+			return new Quaternion(l_axis.x * l_s, l_axis.y * l_s, l_axis.z * l_s, (float)Math.Cos(l_half));
+		}
+
+		public static Quaternion Euler(float p_x, float p_y, float p_z) =>
+			AngleAxis(p_y, Vector3.up) * AngleAxis(p_x, Vector3.right) * AngleAxis(p_z, Vector3.forward);
+
+		public static Quaternion Euler(Vector3 p_euler) => Euler(p_euler.x, p_euler.y, p_euler.z);
+
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				// Rotation matrix of Ry * Rx * Rz: m12 = -sin x, m02 / m22 give y, m10 / m11 give z.
+				double l_n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
+				if (l_n < 1e-12)
+				{
+					return Vector3.zero;
+				}
+				double l_x = x / l_n, l_y = y / l_n, l_z = z / l_n, l_w = w / l_n;
+				double l_m00 = 1 - 2 * (l_y * l_y + l_z * l_z), l_m01 = 2 * (l_x * l_y - l_w * l_z), l_m02 = 2 * (l_x * l_z + l_w * l_y);
+				double l_m10 = 2 * (l_x * l_y + l_w * l_z), l_m11 = 1 - 2 * (l_x * l_x + l_z * l_z), l_m12 = 2 * (l_y * l_z - l_w * l_x);
+				double l_m22 = 1 - 2 * (l_x * l_x + l_y * l_y);
+				double l_cx = Math.Sqrt(l_m10 * l_m10 + l_m11 * l_m11);
+				double l_ex = Math.Atan2(-l_m12, l_cx), l_ey, l_ez;
+				if (l_cx > 1e-6)
+				{
+					l_ey = Math.Atan2(l_m02, l_m22);
+					l_ez = Math.Atan2(l_m10, l_m11);
+				}
+				else
+				{
+					l_ey = l_m12 < 0 ? Math.Atan2(l_m01, l_m00) : Math.Atan2(-l_m01, l_m00);
+					l_ez = 0;
+				}
+				return new Vector3(WrapDegrees(l_ex), WrapDegrees(l_ey), WrapDegrees(l_ez));
+			}
+			set
+			{
+				this = Euler(value);
+			}
+		}
+
+		private static float WrapDegrees(double p_radians)
+		{
+			double l_deg = p_radians * (180.0 / Math.PI);
+			l_deg -= Math.Floor(l_deg / 360.0) * 360.0;
+			float l_result = (float)l_deg;
+			return l_result >= 360f ? 0f : l_result;
+		}
+
+		public static Quaternion LookRotation(Vector3 p_forward) => LookRotation(p_forward, Vector3.up);
+
+		public static Quaternion LookRotation(Vector3 p_forward, Vector3 p_up)
+		{
+			Vector3 l_f = p_forward.normalized;
+			if (l_f.sqrMagnitude == 0f)
+			{
+				return identity;
+			}
+			Vector3 l_r = Vector3.Cross(p_up, l_f);
+			if (l_r.sqrMagnitude < 1e-10f)
+			{
+				l_r = Vector3.Cross(Math.Abs(l_f.y) < 0.9f ? Vector3.up : Vector3.back, l_f);
+			}
+			l_r.Normalize();
+			Vector3 l_u = Vector3.Cross(l_f, l_r);
+			// Matrix columns are right, up, forward.
+			float l_trace = l_r.x + l_u.y + l_f.z;
+			Quaternion l_q;
+			if (l_trace > 0f)
+			{
+				float l_s = (float)Math.Sqrt(l_trace + 1f) * 2f;
+				l_q = new Quaternion((l_u.z - l_f.y) / l_s, (l_f.x - l_r.z) / l_s, (l_r.y - l_u.x) / l_s, 0.25f * l_s);
+			}
+			else if (l_r.x > l_u.y && l_r.x > l_f.z)
+			{
+				float l_s = (float)Math.Sqrt(1f + l_r.x - l_u.y - l_f.z) * 2f;
+				l_q = new Quaternion(0.25f * l_s, (l_u.x + l_r.y) / l_s, (l_f.x + l_r.z) / l_s, (l_u.z - l_f.y) / l_s);
+			}
+			else if (l_u.y > l_f.z)
+			{
+				float l_s = (float)Math.Sqrt(1f + l_u.y - l_r.x - l_f.z) * 2f;
+				l_q = new Quaternion((l_u.x + l_r.y) / l_s, 0.25f * l_s, (l_f.y + l_u.z) / l_s, (l_f.x - l_r.z) / l_s);
+			}
+			else
+			{
+				float l_s = (float)Math.Sqrt(1f + l_f.z - l_r.x - l_u.y) * 2f;
+				l_q = new Quaternion((l_f.x + l_r.z) / l_s, (l_f.y + l_u.z) / l_s, 0.25f * l_s, (l_r.y - l_u.x) / l_s);
+			}
+			return Normalized(l_q);
+		}
+
+		private static Quaternion Normalized(Quaternion p_q)
+		{
+			float l_n = (float)Math.Sqrt(Dot(p_q, p_q));
+			return l_n < 1e-12f ? identity : new Quaternion(p_q.x / l_n, p_q.y / l_n, p_q.z / l_n, p_q.w / l_n);
+		}
+
+		public static Quaternion Lerp(Quaternion p_a, Quaternion p_b, float p_t)
+		{
+			p_t = Mathf.Clamp01(p_t);
+			if (Dot(p_a, p_b) < 0f)
+			{
+				p_b = new Quaternion(-p_b.x, -p_b.y, -p_b.z, -p_b.w);
+			}
+			return Normalized(new Quaternion(p_a.x + (p_b.x - p_a.x) * p_t, p_a.y + (p_b.y - p_a.y) * p_t,
+				p_a.z + (p_b.z - p_a.z) * p_t, p_a.w + (p_b.w - p_a.w) * p_t));
+		}
+
+		public static Quaternion Slerp(Quaternion p_a, Quaternion p_b, float p_t)
+		{
+			p_t = Mathf.Clamp01(p_t);
+			float l_dot = Dot(p_a, p_b);
+			if (l_dot < 0f)
+			{
+				p_b = new Quaternion(-p_b.x, -p_b.y, -p_b.z, -p_b.w);
+				l_dot = -l_dot;
+			}
+			if (l_dot > 0.9995f)
+			{
+				return Lerp(p_a, p_b, p_t);
+			}
+			double l_theta = Math.Acos(l_dot);
+			double l_sin = Math.Sin(l_theta);
+			float l_wa = (float)(Math.Sin((1 - p_t) * l_theta) / l_sin);
+			float l_wb = (float)(Math.Sin(p_t * l_theta) / l_sin);
+			return Normalized(new Quaternion(p_a.x * l_wa + p_b.x * l_wb, p_a.y * l_wa + p_b.y * l_wb,
+				p_a.z * l_wa + p_b.z * l_wb, p_a.w * l_wa + p_b.w * l_wb));
+		}
+
+		public static Quaternion Inverse(Quaternion p_q)
+		{
+			float l_n = Dot(p_q, p_q);
+			return new Quaternion(-p_q.x / l_n, -p_q.y / l_n, -p_q.z / l_n, p_q.w / l_n);
+		}
+
+		public static float Angle(Quaternion p_a, Quaternion p_b) =>
+			(float)(Math.Acos(Math.Min(Math.Abs(Dot(p_a, p_b)), 1f)) * 2.0 * Mathf.Rad2Deg);
+
+		public override bool Equals(object p_other) =>
+			p_other is Quaternion l_q && x.Equals(l_q.x) && y.Equals(l_q.y) && z.Equals(l_q.z) && w.Equals(l_q.w);
+		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+	}
+
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float p_r, float p_g, float p_b)
+		{
+			r = p_r;
+			g = p_g;
+			b = p_b;
+			a = 1f;
+		}
+
+		public Color(float p_r, float p_g, float p_b, float p_a)
+		{
+			r = p_r;
+			g = p_g;
+			b = p_b;
+			a = p_a;
+		}
+
+		public static Color white => new Color(1f, 1f, 1f, 1f);
+		public static Color black => new Color(0f, 0f, 0f, 1f);
+		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
+		public static Color red => new Color(1f, 0f, 0f, 1f);
+		public static Color green => new Color(0f, 1f, 0f, 1f);
+		public static Color blue => new Color(0f, 0f, 1f, 1f);
+		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
+		public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+		public static Color Lerp(Color p_a, Color p_b, float p_t)
+		{
+			p_t = Mathf.Clamp01(p_t);
+			return new Color(p_a.r + (p_b.r - p_a.r) * p_t, p_a.g + (p_b.g - p_a.g) * p_t,
+				p_a.b + (p_b.b - p_a.b) * p_t, p_a.a + (p_b.a - p_a.a) * p_t);
+		}
+
+		public static Color operator *(Color p_c, float p_d) => new Color(p_c.r * p_d, p_c.g * p_d, p_c.b * p_d, p_c.a * p_d);
+		public static Color operator *(Color p_a, Color p_b) => new Color(p_a.r * p_b.r, p_a.g * p_b.g, p_a.b * p_b.b, p_a.a * p_b.a);
+		public static Color operator +(Color p_a, Color p_b) => new Color(p_a.r + p_b.r, p_a.g + p_b.g, p_a.b + p_b.b, p_a.a + p_b.a);
+		public static Color operator -(Color p_a, Color p_b) => new Color(p_a.r - p_b.r, p_a.g - p_b.g, p_a.b - p_b.b, p_a.a - p_b.a);
+
+		public static bool operator ==(Color p_a, Color p_b)
+		{
+			Color l_d = p_a - p_b;
+			return l_d.r * l_d.r + l_d.g * l_d.g + l_d.b * l_d.b + l_d.a * l_d.a < 9.99999944E-11f;
+		}
+
+		public static bool operator !=(Color p_a, Color p_b) => !(p_a == p_b);
+
+		public override bool Equals(object p_other) =>
+			p_other is Color l_c && r.Equals(l_c.r) && g.Equals(l_c.g) && b.Equals(l_c.b) && a.Equals(l_c.a);
+		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+	}
+
+	public struct Rect
+	{
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float p_x, float p_y, float p_width, float p_height)
+		{
+			x = p_x;
+			y = p_y;
+			width = p_width;
+			height = p_height;
+		}
+
+		public float xMin => x;
+		public float yMin => y;
+		public float xMax => x + width;
+		public float yMax => y + height;
+		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+		public bool Contains(Vector2 p_point) => p_point.x >= xMin && p_point.x < xMax && p_point.y >= yMin && p_point.y < yMax;
+		public bool Contains(Vector3 p_point) => Contains(new Vector2(p_point.x, p_point.y));
+
+		public override string ToString() =>
+			string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+	}
+
+	public struct Bounds
+	{
+		private Vector3 m_center;
+		private Vector3 m_extents;
+
+		public Bounds(Vector3 p_center, Vector3 p_size)
+		{
+			m_center = p_center;
+			m_extents = p_size * 0.5f;
+		}
+
+		public Vector3 center { get => m_center; set => m_center = value; }
+		public Vector3 size { get => m_extents * 2f; set => m_extents = value * 0.5f; }
+		public Vector3 extents { get => m_extents; set => m_extents = value; }
+		public Vector3 min => m_center - m_extents;
+		public Vector3 max => m_center + m_extents;
+
+		public bool Contains(Vector3 p_point)
+		{
+			Vector3 l_min = min;
+			Vector3 l_max = max;
+			return p_point.x >= l_min.x && p_point.x <= l_max.x && p_point.y >= l_min.y && p_point.y <= l_max.y
+				&& p_point.z >= l_min.z && p_point.z <= l_max.z;
+		}
+
+		public void Encapsulate(Vector3 p_point)
+		{
+			Vector3 l_min = min;
+			Vector3 l_max = max;
+			l_min = new Vector3(Math.Min(l_min.x, p_point.x), Math.Min(l_min.y, p_point.y), Math.Min(l_min.z, p_point.z));
+			l_max = new Vector3(Math.Max(l_max.x, p_point.x), Math.Max(l_max.y, p_point.y), Math.Max(l_max.z, p_point.z));
+			m_center = (l_min + l_max) * 0.5f;
+			m_extents = (l_max - l_min) * 0.5f;
+		}
+	}
+
+	public struct Ray
+	{
+		private Vector3 m_origin;
+		private Vector3 m_direction;
+
+		public Ray(Vector3 p_origin, Vector3 p_direction)
+		{
+			m_origin = p_origin;
+			m_direction = p_direction.normalized;
+		}
+
+		public Vector3 origin { get => m_origin; set => m_origin = value; }
+		public Vector3 direction { get => m_direction; set => m_direction = value.normalized; }
+
+		public Vector3 GetPoint(float p_distance) => m_origin + m_direction * p_distance;
+	}
+
+	public static class Mathf
+	{
+		public const float PI = 3.14159274f;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+		public const float Epsilon = float.Epsilon;
+		public const float Infinity = float.PositiveInfinity;
+
+		public static float Abs(float p_f) => Math.Abs(p_f);
+		public static int Abs(int p_i) => Math.Abs(p_i);
+		public static float Sin(float p_f) => (float)Math.Sin(p_f);
+		public static float Cos(float p_f) => (float)Math.Cos(p_f);
+		public static float Tan(float p_f) => (float)Math.Tan(p_f);
+		public static float Asin(float p_f) => (float)Math.Asin(p_f);
+		public static float Acos(float p_f) => (float)Math.Acos(p_f);
+		public static float Atan(float p_f) => (float)Math.Atan(p_f);
+		public static float Atan2(float p_y, float p_x) => (float)Math.Atan2(p_y, p_x);
+		public static float Sqrt(float p_f) => (float)Math.Sqrt(p_f);
+		public static float Pow(float p_f, float p_p) => (float)Math.Pow(p_f, p_p);
+		public static float Exp(float p_f) => (float)Math.Exp(p_f);
+		public static float Log(float p_f) => (float)Math.Log(p_f);
+		public static float Round(float p_f) => (float)Math.Round(p_f);
+		public static float Floor(float p_f) => (float)Math.Floor(p_f);
+		public static float Ceil(float p_f) => (float)Math.Ceiling(p_f);
+		public static int RoundToInt(float p_f) => (int)Math.Round(p_f);
+		public static int FloorToInt(float p_f) => (int)Math.Floor(p_f);
+		public static int CeilToInt(float p_f) => (int)Math.Ceiling(p_f);
+		public static float Sign(float p_f) => p_f >= 0f ? 1f : -1f;
+		public static float Min(float p_a, float p_b) => p_a < p_b ? p_a : p_b;
+		public static int Min(int p_a, int p_b) => p_a < p_b ? p_a : p_b;
+		public static float Max(float p_a, float p_b) => p_a > p_b ? p_a : p_b;
+		public static int Max(int p_a, int p_b) => p_a > p_b ? p_a : p_b;
+		public static float Clamp(float p_value, float p_min, float p_max) => p_value < p_min ? p_min : (p_value > p_max ? p_max : p_value);
+		public static int Clamp(int p_value, int p_min, int p_max) => p_value < p_min ? p_min : (p_value > p_max ? p_max : p_value);
+		public static float Clamp01(float p_value) => Clamp(p_value, 0f, 1f);
+		public static float Lerp(float p_a, float p_b, float p_t) => p_a + (p_b - p_a) * Clamp01(p_t);
+		public static float InverseLerp(float p_a, float p_b, float p_value) => p_a == p_b ? 0f : Clamp01((p_value - p_a) / (p_b - p_a));
+		public static float Repeat(float p_t, float p_length) => p_t - Floor(p_t / p_length) * p_length;
+
+		public static bool Approximately(float p_a, float p_b) =>
+			Math.Abs(p_b - p_a) < Math.Max(1e-6f * Math.Max(Math.Abs(p_a), Math.Abs(p_b)), Epsilon * 8f);
+	}
+
+	public static class Random
+	{
+		private static System.Random s_random = new System.Random();
+		private static int s_seed;
+
+		public static int seed
+		{
+			get => s_seed;
+			set
+			{
+				s_seed = value;
+				s_random = new System.Random(value);
+			}
+		}
+
+		public static float value => (float)s_random.NextDouble();
+
+		public static float Range(float p_min, float p_max) => p_min + (p_max - p_min) * value;
+		public static int Range(int p_min, int p_max) => p_max <= p_min ? p_min : s_random.Next(p_min, p_max);
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				double l_angle = s_random.NextDouble() * 2.0 * Math.PI;
+				double l_radius = Math.Sqrt(s_random.NextDouble());
+				return new Vector2((float)(Math.Cos(l_angle) * l_radius), (float)(Math.Sin(l_angle) * l_radius));
+			}
+		}
+	}
+}
