@@ -222,9 +222,7 @@ public class GTFlippingPage : MonoBehaviour {
       else {
         P_t.y = c + p_A - d* (1 - Mathf.Cos(gamma)) * Mathf.Sin(p_theta);
       }
-      // This uses the field theta, not p_theta, so it reads whatever degree value the field last
-      // held.
-      P_t.z = d * (1 - Mathf.Cos(gamma)) * Mathf.Cos(theta);
+      P_t.z = d * (1 - Mathf.Cos(gamma)) * Mathf.Cos(p_theta);
 
 
       // Transformation step 2

@@ -111,7 +111,7 @@ public class TQIngameResults : MonoBehaviour
 		{
 			// t runs from 0 up past 1. Alpha follows t, so the star ends fully opaque after the
 			// loop.
-			t = m_scoreCountTime > 0 ? timePassed/m_starFadeTime : 1;
+			t = m_starFadeTime > 0 ? timePassed/m_starFadeTime : 1;
 			float alpha = t;
 			tmpCol.a = alpha;
 			p_star.color = tmpCol;

@@ -41,6 +41,15 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// Old objects count as destroyed, so scripts' cached instances are looked up anew.
+			foreach(GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
+				foreach(Component c in go.m_components)
+				{
+					c.m_destroyed = true;
+				}
+			}
 			s_objects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
