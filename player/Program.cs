@@ -12,5 +12,7 @@ public static class Program
 		Levels.Register();
 		Application.LoadLevel("splash");
 		new Session().Run(Console.In, Console.Out);
+		// The engine writes the preferences when the application quits.
+		PlayerPrefs.Save();
 	}
 }
