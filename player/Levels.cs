@@ -142,6 +142,13 @@ public static class Levels
 		s_flip = new AudioClip("page_flip", 1);
 		s_walk = new AudioClip("steps", 1);
 		s_plane = Plane();
+		// The story pages of the intros (Page_1..Page_9) and the outro (Page_999).
+		foreach(int n in new int[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 999 })
+		{
+			Texture2D storyPage = new Texture2D(1, 1);
+			storyPage.name = "Page_" + n;
+			Host.RegisterResource("Textures/Storyboards/" + storyPage.name, storyPage);
+		}
 
 		for(int n = 1; n <= 2; n++)
 		{
