@@ -165,6 +165,11 @@ public class PartsTests
 		p_game = new GameObject().AddComponent<TQGameController>();
 		p_game.m_btn_pause = Button(null, 0.9f);
 		p_game.m_blackScreen = Tex(null, new Rect()).gameObject.AddComponent<GTFadeToBlack>();
+		return Menu();
+	}
+
+	static TQMenuScreenIngameMenu Menu()
+	{
 		TQMenuScreenIngameMenu m = new GameObject().AddComponent<TQMenuScreenIngameMenu>();
 		m.m_inTransition = GTMenuScreenBase.InTransition.SlideIn;
 		m.m_transitionTime = 0.5f;
@@ -210,6 +215,27 @@ public class PartsTests
 		Click(m.m_backToMenu);
 		Assert.True(s_menuLoaded);
 		Assert.Equal(TQStateTracker.c_levelSelectScreen, TQStateTracker.Instance.CurrentMenuScreen);
+	}
+
+	[Fact]
+	public void IngameMenuResetRebuildsTheRunningLevelAndResumes()
+	{
+		Play.Fresh();
+		Levels.Register();
+		TQStateTracker.Instance.m_levelNr = 4;
+		Application.LoadLevel("loading");
+		Play.Frames(2);
+		TQGameController game = Play.Find<TQGameController>();
+		TQCubePiece piece = Play.Find<TQCubePiece>();
+		game.Pause(true);
+		TQMenuScreenIngameMenu m = Menu();
+		Play.Frames(1);
+		Click(m.m_reset);
+		Play.Frames(1);
+		Assert.True(piece == null);
+		Assert.Equal(8, Object.FindObjectsOfType(typeof(TQCubePiece)).Length);
+		Assert.Equal(TQGameController.GameState.Running, game.m_state);
+		Assert.Equal(0, Host.ErrorCount);
 	}
 
 	// Lengths 2, 2√2 and 9 (control polygons), (0,0,0) to (7,0,0).
