@@ -8,26 +8,6 @@ public class GameplayTests
 {
 	private static readonly Color c_dark = new Color(0.2f, 0.2f, 0.2f, 1f);
 
-	/// <summary>
-	/// Level p_level of world p_world loaded as the level select loads it (no intro), run until the game runs.
-	/// </summary>
-	private static Session Level(int p_world, int p_level)
-	{
-		Play.Fresh();
-		Levels.Register();
-		TQStateTracker.Instance.m_worldNr = p_world;
-		TQStateTracker.Instance.m_levelNr = p_level;
-		TQStateTracker.Instance.m_showIntro = false;
-		Application.LoadLevel("loading");
-		Session s = new Session();
-		for(int i = 0; i < 100 && (Play.Find<TQGameController>() == null || Game.m_state != TQGameController.GameState.Running); i++)
-		{
-			s.Wait(0.1f);
-		}
-		Assert.Equal(TQGameController.GameState.Running, Game.m_state);
-		return s;
-	}
-
 	private static TQGameController Game { get { return TQGameController.Instance; } }
 	private static TQCube Cube { get { return Play.Find<TQCube>(); } }
 	private static TQSteve Steve { get { return Play.Find<TQSteve>(); } }
@@ -40,11 +20,6 @@ public class GameplayTests
 			pieces.Add((TQCubePiece)o);
 		}
 		return pieces;
-	}
-
-	private static TQCubePiece P(int x, int y, int z)
-	{
-		return Pieces().Find(p => p.ArrayPosition == new Vector3(x, y, z));
 	}
 
 	/// <summary>
@@ -63,13 +38,6 @@ public class GameplayTests
 	private static bool Lit(TQCubePiece p_piece)
 	{
 		return p_piece.renderer.sharedMaterial != Resources.Load("Materials/mat_black");
-	}
-
-	private static void Tap(Session s, Vector3 p_world)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(p_world);
-		s.Down(p.x, p.y);
-		s.Up();
 	}
 
 	/// <summary>
@@ -110,7 +78,7 @@ public class GameplayTests
 	[Fact]
 	public void ALevelLoadsItsMapWithSteveOnTheStartTileAndTheTeabagOnTheGrailTile()
 	{
-		Level(1, 1);
+		Play.Level(1, 1);
 		BinaryReader map = new BinaryReader(new MemoryStream(((TextAsset)Resources.Load("Levels/World1/level_map_1")).bytes));
 		Assert.Equal(2, map.ReadInt32());
 		Assert.Equal(8, Pieces().Count);
@@ -119,20 +87,20 @@ public class GameplayTests
 		for(int i = 0; i < count; i++)
 		{
 			int type = map.ReadInt32(), side = map.ReadInt32();
-			TQCubePiece piece = P(map.ReadInt32(), map.ReadInt32(), map.ReadInt32());
+			TQCubePiece piece = Play.Piece(map.ReadInt32(), map.ReadInt32(), map.ReadInt32());
 			TQTile tile = Tiles(piece).Find(t => TQCubePiece.FindSelectedSide(t.transform.up) == (CubeSide)side);
 			Assert.Equal((TQTileType)type, tile.TileType);
 			Assert.StartsWith("w1_" + kinds[type & 15], tile.name);
 			Assert.Equal(3, Tiles(piece).Count);
 		}
-		Assert.Same(P(0, 0, 1), Steve.ParentPiece);
+		Assert.Same(Play.Piece(0, 0, 1), Steve.ParentPiece);
 		Near(Vector3.forward, Steve.transform.up);
-		Assert.Same(P(1, 1, 1).transform, Game.Grail.transform.parent.parent);
+		Assert.Same(Play.Piece(1, 1, 1).transform, Game.Grail.transform.parent.parent);
 		Assert.Equal("w1_teabag(Clone)", Game.Grail.name);
 		Assert.Equal(map.ReadInt32(), Game.SilverScore);
 		Assert.Equal(8000, Game.GoldScore);
 
-		Level(1, 25);
+		Play.Level(1, 25);
 		Assert.Equal(27, Pieces().Count);
 		Assert.Equal("w1_grail(Clone)", Game.Grail.name);
 		// No tutorial outside world 1, levels 1-3.
@@ -144,9 +112,9 @@ public class GameplayTests
 	[Fact]
 	public void ATouchLightsBothSlicesThroughThePieceAndADragPastTheThresholdTurnsOne()
 	{
-		Session s = Level(1, 2);
-		TQCubePiece topBack = P(1, 1, 0);
-		Vector3 p = Camera.main.WorldToScreenPoint(P(1, 0, 1).transform.position);
+		Session s = Play.Level(1, 2);
+		TQCubePiece topBack = Play.Piece(1, 1, 0);
+		Vector3 p = Camera.main.WorldToScreenPoint(Play.Piece(1, 0, 1).transform.position);
 		s.Down(p.x, p.y);
 		Pieces().ForEach(q => Assert.Equal(q.ArrayPosition.x == 1 || q.ArrayPosition.y == 0, Lit(q)));
 		s.Move(p.x, p.y - 30);
@@ -176,12 +144,12 @@ public class GameplayTests
 	[Fact]
 	public void TappingSteveLightsHisWalkableTilesAndATapOnOneWalksHimThere()
 	{
-		Session s = Level(1, 1);
-		Tap(s, Steve.transform.position);
+		Session s = Play.Level(1, 1);
+		s.Tap(Steve.transform.position);
 		Assert.Equal(Color.yellow, Colour(Steve));
 		Pieces().ForEach(q => Tiles(q).ForEach(t => Assert.Equal(q.ArrayPosition.z == 1 && t.transform.up == Vector3.forward ? Color.yellow : c_dark, Colour(t))));
-		TQCubePiece target = P(1, 0, 1);
-		Tap(s, target.transform.position);
+		TQCubePiece target = Play.Piece(1, 0, 1);
+		s.Tap(target.transform.position);
 		s.Wait(0.2f);
 		Assert.Contains("sound steps", s.Screen());
 		Pieces().ForEach(q => Tiles(q).ForEach(t => Assert.Equal(Color.white, Colour(t))));
@@ -191,13 +159,13 @@ public class GameplayTests
 		Near(Vector3.right, Steve.transform.forward);
 
 		// A tap on anything else deselects him.
-		Tap(s, Steve.transform.position);
+		s.Tap(Steve.transform.position);
 		s.Down(100, 100);
 		s.Up();
 		Assert.Equal(Color.white, Colour(Steve));
 		Pieces().ForEach(q => Tiles(q).ForEach(t => Assert.Equal(Color.white, Colour(t))));
-		Tap(s, Steve.transform.position);
-		Tap(s, P(1, 1, 1).transform.position);
+		s.Tap(Steve.transform.position);
+		s.Tap(Play.Piece(1, 1, 1).transform.position);
 		s.Wait(2);
 		Assert.Equal(2, TQStateTracker.Instance.LastStats.moves);
 		Assert.Equal(0, Host.ErrorCount);
@@ -206,11 +174,11 @@ public class GameplayTests
 	[Fact]
 	public void WinningSavesABetterRunSetsTheSolvedBitAndShowsTheResults()
 	{
-		Session s = Level(1, 2);
+		Session s = Play.Level(1, 2);
 		PlayerPrefs.SetInt("World1Solved", 1);
-		Drag(s, P(1, 0, 1).transform.position, 0, -74);
-		Tap(s, Steve.transform.position);
-		Tap(s, P(0, 1, 1).transform.position);
+		Drag(s, Play.Piece(1, 0, 1).transform.position, 0, -74);
+		s.Tap(Steve.transform.position);
+		s.Tap(Play.Piece(0, 1, 1).transform.position);
 		s.Wait(5);
 		LevelStats stats = TQStateTracker.Instance.LastStats;
 		Assert.Equal(TQGameController.GameState.Finished, Game.m_state);
@@ -220,12 +188,12 @@ public class GameplayTests
 		Assert.True(Shows(s, "Level 2 Cleared"));
 
 		// A stored result that is better stays.
-		s = Level(1, 1);
+		s = Play.Level(1, 1);
 		LevelStats best = new LevelStats { time = 1, moves = 1, levelRating = LevelRating.Gold };
 		best.SaveToPlayerPrefs(1, 1);
 		s.Wait(2);
-		Tap(s, Steve.transform.position);
-		Tap(s, P(1, 1, 1).transform.position);
+		s.Tap(Steve.transform.position);
+		s.Tap(Play.Piece(1, 1, 1).transform.position);
 		s.Wait(3);
 		Assert.True(TQStateTracker.Instance.LastStats.time > 1);
 		Assert.Equal(best, LevelStats.LoadFromPlayerPrefs(1, 1));
@@ -236,7 +204,7 @@ public class GameplayTests
 	[Fact]
 	public void ADragThatStartsOffTheCubeTurnsTheCameraAroundIt()
 	{
-		Session s = Level(1, 4);
+		Session s = Play.Level(1, 4);
 		Transform cam = Camera.main.transform;
 		Vector3 before = cam.position;
 		s.Down(100, 100);
@@ -253,15 +221,15 @@ public class GameplayTests
 	[Fact]
 	public void WhilePausedNoTouchReachesTheCubeTheClockStopsAndSteveStandsStill()
 	{
-		Session s = Level(1, 1);
-		Tap(s, Steve.transform.position);
-		Tap(s, P(1, 1, 1).transform.position);
+		Session s = Play.Level(1, 1);
+		s.Tap(Steve.transform.position);
+		s.Tap(Play.Piece(1, 1, 1).transform.position);
 		s.Wait(0.5f);
 		s.Tap(Game.m_btn_pause);
 		Vector3 at = Steve.transform.position;
 		s.Wait(3);
 		Assert.Equal(at, Steve.transform.position);
-		Tap(s, P(0, 1, 1).transform.position);
+		s.Tap(Play.Piece(0, 1, 1).transform.position);
 		Assert.DoesNotContain(Pieces(), Lit);
 		s.Tap(Play.Find<TQIngamePause>().m_btn_back);
 		s.Wait(3);
@@ -273,7 +241,7 @@ public class GameplayTests
 	[Fact]
 	public void TutorialScrollAndArrowFollowTheGameInTheFirstThreeLevels()
 	{
-		Session s = Level(1, 1);
+		Session s = Play.Level(1, 1);
 		TQTutorialScroll scroll = Play.Find<TQTutorialScroll>();
 		Transform arrow = Play.Find<TQTutorialArrow>().transform;
 		Assert.Equal("Touch and drag outside cube to rotate camera", scroll.m_text.text);
@@ -285,7 +253,7 @@ public class GameplayTests
 		Transform steve = Steve.transform, teabag = TQScriptController.Instance.Teabag.transform;
 		Near(steve.position + steve.up * 6, arrow.position);
 		Assert.Equal("Tap on Steve", scroll.m_text.text);
-		Tap(s, steve.position);
+		s.Tap(steve.position);
 		s.Wait(2);
 		Near(teabag.position + teabag.up * 6, arrow.position);
 		Assert.True(Shows(s, "Tap on the Teabag Tile"));
@@ -294,21 +262,21 @@ public class GameplayTests
 		s.Wait(2);
 		Assert.True(Shows(s, "Tap on Steve"));
 
-		s = Level(1, 2);
+		s = Play.Level(1, 2);
 		scroll = Play.Find<TQTutorialScroll>();
 		arrow = Play.Find<TQTutorialArrow>().transform;
 		Near(new Vector3(5, 15, 21), arrow.position);
 		Assert.Equal("Drag to rotate selection", scroll.m_text.text);
-		Drag(s, P(1, 0, 1).transform.position, 0, -74);
+		Drag(s, Play.Piece(1, 0, 1).transform.position, 0, -74);
 		s.Wait(2);
 		Near(Steve.transform.position + Steve.transform.up * 6, arrow.position);
 		Assert.True(Shows(s, "Tap on Steve"));
-		Drag(s, P(1, 0, 1).transform.position, 0, 74);
+		Drag(s, Play.Piece(1, 0, 1).transform.position, 0, 74);
 		s.Wait(2);
 		Near(Vector3.zero, arrow.position);
 		Assert.True(Shows(s, "Reset the cube if you get stuck..."));
 
-		Level(1, 3);
+		Play.Level(1, 3);
 		Near(new Vector3(-5, 15, 21), Play.Find<TQTutorialArrow>().transform.position);
 		Assert.Equal("Drag to rotate selection", Play.Find<TQTutorialScroll>().m_text.text);
 		Assert.Equal(0, Host.ErrorCount);
@@ -317,14 +285,14 @@ public class GameplayTests
 	[Fact]
 	public void TurnsAboutEachAxisKeepEveryArrayPositionOnItsPlaceAndInTheGrid()
 	{
-		Session s = Level(1, 6);
+		Session s = Play.Level(1, 6);
 		float[][] turns = { new float[] { 0, -74 }, new float[] { 74, 0 }, new float[] { 0, 74 }, new float[] { -74, 0 } };
 		foreach(float[] d in turns)
 		{
 			// A front face (X or Y turn), then a top face (X or Z turn).
-			Drag(s, P(2, 0, 2).transform.position, d[0], d[1]);
+			Drag(s, Play.Piece(2, 0, 2).transform.position, d[0], d[1]);
 			AssertGridFollows();
-			Drag(s, P(0, 2, 2).transform.position + new Vector3(0, 5, 0), d[0], d[1]);
+			Drag(s, Play.Piece(0, 2, 2).transform.position + new Vector3(0, 5, 0), d[0], d[1]);
 			AssertGridFollows();
 		}
 		Assert.Equal(0, Host.ErrorCount);
@@ -333,26 +301,26 @@ public class GameplayTests
 	[Fact]
 	public void WalkableTilesSpreadOnlyOverNeighboursSharingATileType()
 	{
-		Session s = Level(1, 2);
-		Tap(s, Steve.transform.position);
+		Session s = Play.Level(1, 2);
+		s.Tap(Steve.transform.position);
 		List<TQTile> front = Pieces().FindAll(q => q.ArrayPosition.z == 1).ConvertAll(q => Tiles(q).Find(t => t.transform.up == Vector3.forward));
 		front.ForEach(t => Assert.Equal(t.ParentPiece == Steve.ParentPiece ? Color.yellow : c_dark, Colour(t)));
 		// The teabag (water) is no neighbour of his land: the tap deselects him.
-		Tap(s, P(0, 1, 1).transform.position);
+		s.Tap(Play.Piece(0, 1, 1).transform.position);
 		s.Wait(1);
-		Assert.Same(P(0, 0, 1), Steve.ParentPiece);
+		Assert.Same(Play.Piece(0, 0, 1), Steve.ParentPiece);
 		front.ForEach(t => Assert.Equal(Color.white, Colour(t)));
 		// After the turn boats join his land to the water.
-		Drag(s, P(1, 0, 1).transform.position, 0, -74);
-		Tap(s, Steve.transform.position);
+		Drag(s, Play.Piece(1, 0, 1).transform.position, 0, -74);
+		s.Tap(Steve.transform.position);
 		Pieces().FindAll(q => q.ArrayPosition.z == 1).ForEach(q => Assert.Equal(Color.yellow, Colour(Tiles(q).Find(t => t.transform.up == Vector3.forward))));
 	}
 
 	[Fact]
 	public void AStarPathRunsFromTheEndBackToTheStartOverNeighboursOrIsEmpty()
 	{
-		Level(1, 1);
-		TQCubePiece[,] grid = { { P(0, 0, 1), P(0, 1, 1) }, { P(1, 0, 1), P(1, 1, 1) } };
+		Play.Level(1, 1);
+		TQCubePiece[,] grid = { { Play.Piece(0, 0, 1), Play.Piece(0, 1, 1) }, { Play.Piece(1, 0, 1), Play.Piece(1, 1, 1) } };
 		List<Vector3> path = GTAstar.FindPath(grid, CubeSide.Z, 2, grid[0, 0], grid[1, 1]);
 		Assert.Equal(3, path.Count);
 		Assert.Equal(grid[1, 1].transform.position, path[0]);
@@ -366,12 +334,12 @@ public class GameplayTests
 	[Fact]
 	public void TheGoalIsReachableOnlyOnAConnectedFaceWithSteve()
 	{
-		Session s = Level(1, 2);
+		Session s = Play.Level(1, 2);
 		Assert.False(Cube.IsGoalReachable());
-		Drag(s, P(1, 0, 1).transform.position, 0, -74);
+		Drag(s, Play.Piece(1, 0, 1).transform.position, 0, -74);
 		Assert.True(Cube.IsGoalReachable());
 		// The teabag's row turns it onto a side face of a piece Steve could walk to.
-		Drag(s, P(0, 1, 1).transform.position, -74, 0);
+		Drag(s, Play.Piece(0, 1, 1).transform.position, -74, 0);
 		Assert.False(Cube.IsGoalReachable());
 		Assert.Equal(0, Host.ErrorCount);
 	}

@@ -9,7 +9,7 @@ public class IngameTests
 	[Fact]
 	public void PauseFadesToBlackShowsSavedStarsAndLevelAndBackOrHelpBackResumes()
 	{
-		Session s = Level(1, 3);
+		Session s = Play.Level(1, 3);
 		new LevelStats { time = 9, rotations = 1, moves = 1, levelRating = LevelRating.Silver }.SaveToPlayerPrefs(1, 3);
 		TQGameController game = Play.Find<TQGameController>();
 		s.Tap(game.m_btn_pause);
@@ -42,11 +42,11 @@ public class IngameTests
 	[Fact]
 	public void PauseResetPutsSteveBackLogsTheOldStatsAndMenuQuitsToTheLevelSelect()
 	{
-		Session s = Level(1, 1);
+		Session s = Play.Level(1, 1);
 		TQGameController game = Play.Find<TQGameController>();
 		Vector3 start = game.m_steve.transform.position;
-		TapOn(s, game.m_steve);
-		TapOn(s, Piece(0, 1, 1));
+		s.Tap(game.m_steve.transform.position);
+		s.Tap(Play.Piece(0, 1, 1).transform.position);
 		s.Wait(2);
 		Assert.True(Vector3.Distance(start, game.m_steve.transform.position) > 1);
 		s.Tap(game.m_btn_pause);
@@ -66,9 +66,9 @@ public class IngameTests
 	[Fact]
 	public void AWinShowsStatsCountsTheScoreUpFadesStarsInTurnAndContinueStartsTheNextLevelWithoutIntro()
 	{
-		Session s = Level(1, 1);
-		TapOn(s, Play.Find<TQGameController>().m_steve);
-		TapOn(s, Piece(1, 1, 1));
+		Session s = Play.Level(1, 1);
+		s.Tap(Play.Find<TQGameController>().m_steve.transform.position);
+		s.Tap(Play.Piece(1, 1, 1).transform.position);
 		Until(s, () => Play.Find<TQIngameResults>() != null);
 		TQIngameResults r = Play.Find<TQIngameResults>();
 		LevelStats stats = TQStateTracker.Instance.LastStats;
@@ -98,7 +98,7 @@ public class IngameTests
 	public void ResultsRateByStrictLimitsLevel4AsksForARatingResetReplaysAndOnlyLevel25LacksContinueAndGetsTheOutro()
 	{
 		// Level 4: a score equal to the gold score is Silver; reset plays again, menu shows no outro.
-		Session s = Level(1, 4);
+		Session s = Play.Level(1, 4);
 		TQGameController game = Play.Find<TQGameController>();
 		s.Wait(1.5f);
 		game.GameFinished();
@@ -117,7 +117,7 @@ public class IngameTests
 		Assert.NotNull(Play.Find<TQLevelSelect>());
 		Assert.True(Play.Find<TQIntroManager>() == null);
 
-		s = Level(1, 25);
+		s = Play.Level(1, 25);
 		game = Play.Find<TQGameController>();
 		game.SilverScore = int.MaxValue;
 		game.GameFinished();
@@ -135,7 +135,7 @@ public class IngameTests
 	[Fact]
 	public void AStarFadesOverTheStarFadeTimeWhenTheScoreCountTimeIsZero()
 	{
-		Session s = Level(1, 1);
+		Session s = Play.Level(1, 1);
 		TQGameController game = Play.Find<TQGameController>();
 		game.m_resultsScreenPrefab.m_scoreCountTime = 0;
 		game.m_resultsScreenPrefab.m_starFadeTime = 1;
@@ -145,44 +145,12 @@ public class IngameTests
 		Assert.InRange(Play.Find<TQIngameResults>().m_star1.color.a, 0.3f, 0.7f);
 	}
 
-	private static Session Level(int p_world, int p_level)
-	{
-		Play.Fresh();
-		Levels.Register();
-		TQStateTracker.Instance.m_worldNr = p_world;
-		TQStateTracker.Instance.m_levelNr = p_level;
-		TQStateTracker.Instance.m_showIntro = false;
-		Application.LoadLevel("loading");
-		Session s = new Session();
-		Until(s, () => Play.Find<TQGameController>() != null && Play.Find<TQGameController>().m_state == c_running);
-		return s;
-	}
-
 	private static void Until(Session p_session, Func<bool> p_done)
 	{
 		for(int i = 0; i < 300 && !p_done(); i++)
 		{
 			p_session.Wait(1f / 30);
 		}
-	}
-
-	private static void TapOn(Session p_session, Component p_object)
-	{
-		Vector3 point = Camera.main.WorldToScreenPoint(p_object.collider.bounds.center);
-		p_session.Down(point.x, point.y);
-		p_session.Up();
-	}
-
-	private static TQCubePiece Piece(float x, float y, float z)
-	{
-		foreach(TQCubePiece piece in UnityEngine.Object.FindObjectsOfType(typeof(TQCubePiece)))
-		{
-			if(piece.ArrayPosition == new Vector3(x, y, z))
-			{
-				return piece;
-			}
-		}
-		return null;
 	}
 
 	private static float Black(TQGameController p_game)

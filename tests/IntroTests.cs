@@ -14,17 +14,6 @@ public class IntroTests
 		return current < pages.Length ? pages[current].m_frontSide.renderer.material.mainTexture.name : "end";
 	}
 
-	private static Session Load(int p_world, int p_level, bool p_intro)
-	{
-		Play.Fresh();
-		Levels.Register();
-		TQStateTracker.Instance.m_worldNr = p_world;
-		TQStateTracker.Instance.m_levelNr = p_level;
-		TQStateTracker.Instance.m_showIntro = p_intro;
-		Application.LoadLevel("loading");
-		return new Session();
-	}
-
 	private static void AssertGameStarted()
 	{
 		Assert.Null(Play.Find<TQIntroManager>());
@@ -37,7 +26,7 @@ public class IntroTests
 	[Fact]
 	public void LoadingFlipsItsPageAwayThenStartsTheGameOrHandsThePageCameraToTheIntro()
 	{
-		Session s = Load(1, 2, false);
+		Session s = Play.Load(1, 2, false);
 		s.Wait(0.1f);
 		Assert.Contains("sound page_flip", s.Screen());
 		Assert.Equal(TQGameController.GameState.Paused, TQGameController.Instance.m_state);
@@ -46,7 +35,7 @@ public class IntroTests
 		AssertGameStarted();
 
 		// World 2 has one intro page, without a skip button.
-		s = Load(2, 1, true);
+		s = Play.Load(2, 1, true);
 		s.Wait(1.1f);
 		Assert.Null(Play.Find<TQLoadingScreen>());
 		Assert.Equal("Page_9", Shown());
@@ -62,7 +51,7 @@ public class IntroTests
 	[Fact]
 	public void IntroPagesFlipBySwipeTapTimerAndSkipThenTheGameStarts()
 	{
-		Session s = Load(1, 1, true);
+		Session s = Play.Load(1, 1, true);
 		s.Wait(1.1f);
 		Assert.Equal("Page_1", Shown());
 		Assert.Contains("image btn_skip at (797, 19, 134, 64)", s.Screen());
@@ -116,7 +105,7 @@ public class IntroTests
 	[Fact]
 	public void LeavingLevel25ByMenuShowsTheOutroOverTheLevelSelectThenGivesItInput()
 	{
-		Session s = Load(1, 25, false);
+		Session s = Play.Load(1, 25, false);
 		s.Wait(1.1f);
 		// As when Steve reaches the teabag.
 		TQGameController.Instance.GameFinished();
@@ -140,7 +129,7 @@ public class IntroTests
 	[Fact]
 	public void FlipOutLiftsEveryVertexPastTheFoldLineTheSameWay()
 	{
-		Session s = Load(1, 2, false);
+		Session s = Play.Load(1, 2, false);
 		s.Wait(0.5f);
 		GTFlippingPage page = Play.Find<TQLoadingScreen>().m_bgrLoading;
 		Assert.InRange(page.theta, 1, 89);

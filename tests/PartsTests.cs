@@ -220,11 +220,7 @@ public class PartsTests
 	[Fact]
 	public void IngameMenuResetRebuildsTheRunningLevelAndResumes()
 	{
-		Play.Fresh();
-		Levels.Register();
-		TQStateTracker.Instance.m_levelNr = 4;
-		Application.LoadLevel("loading");
-		Play.Frames(2);
+		Play.Level(1, 4);
 		TQGameController game = Play.Find<TQGameController>();
 		TQCubePiece piece = Play.Find<TQCubePiece>();
 		game.Pause(true);
