@@ -25,8 +25,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				float l_mag = magnitude;
-				return l_mag > 1e-5f ? this / l_mag : zero;
+				float mag = magnitude;
+				return mag > 1e-5f ? this / mag : zero;
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace UnityEngine
 		public static float Angle(Vector2 p_a, Vector2 p_b) => Vector3.Angle(p_a, p_b);
 		public static float Distance(Vector2 p_a, Vector2 p_b) => (p_a - p_b).magnitude;
 
-		public override bool Equals(object p_other) => p_other is Vector2 l_v && x.Equals(l_v.x) && y.Equals(l_v.y);
+		public override bool Equals(object p_other) => p_other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
 		public override int GetHashCode() => HashCode.Combine(x, y);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
@@ -116,8 +116,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				float l_mag = magnitude;
-				return l_mag > 1e-5f ? this / l_mag : zero;
+				float mag = magnitude;
+				return mag > 1e-5f ? this / mag : zero;
 			}
 		}
 
@@ -148,19 +148,19 @@ namespace UnityEngine
 
 		public static float Angle(Vector3 p_a, Vector3 p_b)
 		{
-			Vector3 l_a = p_a.normalized;
-			Vector3 l_b = p_b.normalized;
-			if (l_a.sqrMagnitude == 0f || l_b.sqrMagnitude == 0f)
+			Vector3 a = p_a.normalized;
+			Vector3 b = p_b.normalized;
+			if (a.sqrMagnitude == 0f || b.sqrMagnitude == 0f)
 			{
 				return 0f;
 			}
-			return (float)(Math.Acos(Mathf.Clamp(Dot(l_a, l_b), -1f, 1f)) * Mathf.Rad2Deg);
+			return (float)(Math.Acos(Mathf.Clamp(Dot(a, b), -1f, 1f)) * Mathf.Rad2Deg);
 		}
 
 		public static float Distance(Vector3 p_a, Vector3 p_b) => (p_a - p_b).magnitude;
 		public static Vector3 Scale(Vector3 p_a, Vector3 p_b) => new Vector3(p_a.x * p_b.x, p_a.y * p_b.y, p_a.z * p_b.z);
 
-		public override bool Equals(object p_other) => p_other is Vector3 l_v && x.Equals(l_v.x) && y.Equals(l_v.y) && z.Equals(l_v.z);
+		public override bool Equals(object p_other) => p_other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
@@ -191,9 +191,9 @@ namespace UnityEngine
 		public static Vector3 operator *(Quaternion p_q, Vector3 p_v)
 		{
 			// v + 2w(q x v) + 2 q x (q x v)
-			Vector3 l_q = new Vector3(p_q.x, p_q.y, p_q.z);
-			Vector3 l_t = Vector3.Cross(l_q, p_v) * 2f;
-			return p_v + l_t * p_q.w + Vector3.Cross(l_q, l_t);
+			Vector3 q = new Vector3(p_q.x, p_q.y, p_q.z);
+			Vector3 t = Vector3.Cross(q, p_v) * 2f;
+			return p_v + t * p_q.w + Vector3.Cross(q, t);
 		}
 
 		public static bool operator ==(Quaternion p_a, Quaternion p_b) => Dot(p_a, p_b) > 0.999999f;
@@ -203,10 +203,10 @@ namespace UnityEngine
 
 		public static Quaternion AngleAxis(float p_angle, Vector3 p_axis)
 		{
-			Vector3 l_axis = p_axis.normalized;
-			double l_half = p_angle * Mathf.Deg2Rad * 0.5;
-			float l_s = (float)Math.Sin(l_half);
-			return new Quaternion(l_axis.x * l_s, l_axis.y * l_s, l_axis.z * l_s, (float)Math.Cos(l_half));
+			Vector3 axis = p_axis.normalized;
+			double half = p_angle * Mathf.Deg2Rad * 0.5;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
 
 		public static Quaternion Euler(float p_x, float p_y, float p_z) =>
@@ -219,28 +219,28 @@ namespace UnityEngine
 			get
 			{
 				// Rotation matrix of Ry * Rx * Rz: m12 = -sin x, m02 / m22 give y, m10 / m11 give z.
-				double l_n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-				if (l_n < 1e-12)
+				double n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
+				if (n < 1e-12)
 				{
 					return Vector3.zero;
 				}
-				double l_x = x / l_n, l_y = y / l_n, l_z = z / l_n, l_w = w / l_n;
-				double l_m00 = 1 - 2 * (l_y * l_y + l_z * l_z), l_m01 = 2 * (l_x * l_y - l_w * l_z), l_m02 = 2 * (l_x * l_z + l_w * l_y);
-				double l_m10 = 2 * (l_x * l_y + l_w * l_z), l_m11 = 1 - 2 * (l_x * l_x + l_z * l_z), l_m12 = 2 * (l_y * l_z - l_w * l_x);
-				double l_m22 = 1 - 2 * (l_x * l_x + l_y * l_y);
-				double l_cx = Math.Sqrt(l_m10 * l_m10 + l_m11 * l_m11);
-				double l_ex = Math.Atan2(-l_m12, l_cx), l_ey, l_ez;
-				if (l_cx > 1e-6)
+				double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
+				double m00 = 1 - 2 * (qy * qy + qz * qz), m01 = 2 * (qx * qy - qw * qz), m02 = 2 * (qx * qz + qw * qy);
+				double m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz), m12 = 2 * (qy * qz - qw * qx);
+				double m22 = 1 - 2 * (qx * qx + qy * qy);
+				double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+				double ex = Math.Atan2(-m12, cx), ey, ez;
+				if (cx > 1e-6)
 				{
-					l_ey = Math.Atan2(l_m02, l_m22);
-					l_ez = Math.Atan2(l_m10, l_m11);
+					ey = Math.Atan2(m02, m22);
+					ez = Math.Atan2(m10, m11);
 				}
 				else
 				{
-					l_ey = l_m12 < 0 ? Math.Atan2(l_m01, l_m00) : Math.Atan2(-l_m01, l_m00);
-					l_ez = 0;
+					ey = m12 < 0 ? Math.Atan2(m01, m00) : Math.Atan2(-m01, m00);
+					ez = 0;
 				}
-				return new Vector3(WrapDegrees(l_ex), WrapDegrees(l_ey), WrapDegrees(l_ez));
+				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
 			}
 			set
 			{
@@ -250,58 +250,58 @@ namespace UnityEngine
 
 		private static float WrapDegrees(double p_radians)
 		{
-			double l_deg = p_radians * (180.0 / Math.PI);
-			l_deg -= Math.Floor(l_deg / 360.0) * 360.0;
-			float l_result = (float)l_deg;
-			return l_result >= 360f ? 0f : l_result;
+			double deg = p_radians * (180.0 / Math.PI);
+			deg -= Math.Floor(deg / 360.0) * 360.0;
+			float result = (float)deg;
+			return result >= 360f ? 0f : result;
 		}
 
 		public static Quaternion LookRotation(Vector3 p_forward) => LookRotation(p_forward, Vector3.up);
 
 		public static Quaternion LookRotation(Vector3 p_forward, Vector3 p_up)
 		{
-			Vector3 l_f = p_forward.normalized;
-			if (l_f.sqrMagnitude == 0f)
+			Vector3 f = p_forward.normalized;
+			if (f.sqrMagnitude == 0f)
 			{
 				return identity;
 			}
-			Vector3 l_r = Vector3.Cross(p_up, l_f);
-			if (l_r.sqrMagnitude < 1e-10f)
+			Vector3 r = Vector3.Cross(p_up, f);
+			if (r.sqrMagnitude < 1e-10f)
 			{
-				l_r = Vector3.Cross(Math.Abs(l_f.y) < 0.9f ? Vector3.up : Vector3.back, l_f);
+				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.back, f);
 			}
-			l_r.Normalize();
-			Vector3 l_u = Vector3.Cross(l_f, l_r);
+			r.Normalize();
+			Vector3 u = Vector3.Cross(f, r);
 			// Matrix columns are right, up, forward.
-			float l_trace = l_r.x + l_u.y + l_f.z;
-			Quaternion l_q;
-			if (l_trace > 0f)
+			float trace = r.x + u.y + f.z;
+			Quaternion q;
+			if (trace > 0f)
 			{
-				float l_s = (float)Math.Sqrt(l_trace + 1f) * 2f;
-				l_q = new Quaternion((l_u.z - l_f.y) / l_s, (l_f.x - l_r.z) / l_s, (l_r.y - l_u.x) / l_s, 0.25f * l_s);
+				float s = (float)Math.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
 			}
-			else if (l_r.x > l_u.y && l_r.x > l_f.z)
+			else if (r.x > u.y && r.x > f.z)
 			{
-				float l_s = (float)Math.Sqrt(1f + l_r.x - l_u.y - l_f.z) * 2f;
-				l_q = new Quaternion(0.25f * l_s, (l_u.x + l_r.y) / l_s, (l_f.x + l_r.z) / l_s, (l_u.z - l_f.y) / l_s);
+				float s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
+				q = new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
 			}
-			else if (l_u.y > l_f.z)
+			else if (u.y > f.z)
 			{
-				float l_s = (float)Math.Sqrt(1f + l_u.y - l_r.x - l_f.z) * 2f;
-				l_q = new Quaternion((l_u.x + l_r.y) / l_s, 0.25f * l_s, (l_f.y + l_u.z) / l_s, (l_f.x - l_r.z) / l_s);
+				float s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
+				q = new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
 			}
 			else
 			{
-				float l_s = (float)Math.Sqrt(1f + l_f.z - l_r.x - l_u.y) * 2f;
-				l_q = new Quaternion((l_f.x + l_r.z) / l_s, (l_f.y + l_u.z) / l_s, 0.25f * l_s, (l_r.y - l_u.x) / l_s);
+				float s = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
+				q = new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
 			}
-			return Normalized(l_q);
+			return Normalized(q);
 		}
 
 		private static Quaternion Normalized(Quaternion p_q)
 		{
-			float l_n = (float)Math.Sqrt(Dot(p_q, p_q));
-			return l_n < 1e-12f ? identity : new Quaternion(p_q.x / l_n, p_q.y / l_n, p_q.z / l_n, p_q.w / l_n);
+			float n = (float)Math.Sqrt(Dot(p_q, p_q));
+			return n < 1e-12f ? identity : new Quaternion(p_q.x / n, p_q.y / n, p_q.z / n, p_q.w / n);
 		}
 
 		public static Quaternion Lerp(Quaternion p_a, Quaternion p_b, float p_t)
@@ -318,35 +318,35 @@ namespace UnityEngine
 		public static Quaternion Slerp(Quaternion p_a, Quaternion p_b, float p_t)
 		{
 			p_t = Mathf.Clamp01(p_t);
-			float l_dot = Dot(p_a, p_b);
-			if (l_dot < 0f)
+			float dot = Dot(p_a, p_b);
+			if (dot < 0f)
 			{
 				p_b = new Quaternion(-p_b.x, -p_b.y, -p_b.z, -p_b.w);
-				l_dot = -l_dot;
+				dot = -dot;
 			}
-			if (l_dot > 0.9995f)
+			if (dot > 0.9995f)
 			{
 				return Lerp(p_a, p_b, p_t);
 			}
-			double l_theta = Math.Acos(l_dot);
-			double l_sin = Math.Sin(l_theta);
-			float l_wa = (float)(Math.Sin((1 - p_t) * l_theta) / l_sin);
-			float l_wb = (float)(Math.Sin(p_t * l_theta) / l_sin);
-			return Normalized(new Quaternion(p_a.x * l_wa + p_b.x * l_wb, p_a.y * l_wa + p_b.y * l_wb,
-				p_a.z * l_wa + p_b.z * l_wb, p_a.w * l_wa + p_b.w * l_wb));
+			double theta = Math.Acos(dot);
+			double sin = Math.Sin(theta);
+			float wa = (float)(Math.Sin((1 - p_t) * theta) / sin);
+			float wb = (float)(Math.Sin(p_t * theta) / sin);
+			return Normalized(new Quaternion(p_a.x * wa + p_b.x * wb, p_a.y * wa + p_b.y * wb,
+				p_a.z * wa + p_b.z * wb, p_a.w * wa + p_b.w * wb));
 		}
 
 		public static Quaternion Inverse(Quaternion p_q)
 		{
-			float l_n = Dot(p_q, p_q);
-			return new Quaternion(-p_q.x / l_n, -p_q.y / l_n, -p_q.z / l_n, p_q.w / l_n);
+			float n = Dot(p_q, p_q);
+			return new Quaternion(-p_q.x / n, -p_q.y / n, -p_q.z / n, p_q.w / n);
 		}
 
 		public static float Angle(Quaternion p_a, Quaternion p_b) =>
 			(float)(Math.Acos(Math.Min(Math.Abs(Dot(p_a, p_b)), 1f)) * 2.0 * Mathf.Rad2Deg);
 
 		public override bool Equals(object p_other) =>
-			p_other is Quaternion l_q && x.Equals(l_q.x) && y.Equals(l_q.y) && z.Equals(l_q.z) && w.Equals(l_q.w);
+			p_other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
 		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
@@ -398,14 +398,14 @@ namespace UnityEngine
 
 		public static bool operator ==(Color p_a, Color p_b)
 		{
-			Color l_d = p_a - p_b;
-			return l_d.r * l_d.r + l_d.g * l_d.g + l_d.b * l_d.b + l_d.a * l_d.a < 9.99999944E-11f;
+			Color d = p_a - p_b;
+			return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f;
 		}
 
 		public static bool operator !=(Color p_a, Color p_b) => !(p_a == p_b);
 
 		public override bool Equals(object p_other) =>
-			p_other is Color l_c && r.Equals(l_c.r) && g.Equals(l_c.g) && b.Equals(l_c.b) && a.Equals(l_c.a);
+			p_other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
@@ -457,20 +457,20 @@ namespace UnityEngine
 
 		public bool Contains(Vector3 p_point)
 		{
-			Vector3 l_min = min;
-			Vector3 l_max = max;
-			return p_point.x >= l_min.x && p_point.x <= l_max.x && p_point.y >= l_min.y && p_point.y <= l_max.y
-				&& p_point.z >= l_min.z && p_point.z <= l_max.z;
+			Vector3 lower = min;
+			Vector3 upper = max;
+			return p_point.x >= lower.x && p_point.x <= upper.x && p_point.y >= lower.y && p_point.y <= upper.y
+				&& p_point.z >= lower.z && p_point.z <= upper.z;
 		}
 
 		public void Encapsulate(Vector3 p_point)
 		{
-			Vector3 l_min = min;
-			Vector3 l_max = max;
-			l_min = new Vector3(Math.Min(l_min.x, p_point.x), Math.Min(l_min.y, p_point.y), Math.Min(l_min.z, p_point.z));
-			l_max = new Vector3(Math.Max(l_max.x, p_point.x), Math.Max(l_max.y, p_point.y), Math.Max(l_max.z, p_point.z));
-			m_center = (l_min + l_max) * 0.5f;
-			m_extents = (l_max - l_min) * 0.5f;
+			Vector3 lower = min;
+			Vector3 upper = max;
+			lower = new Vector3(Math.Min(lower.x, p_point.x), Math.Min(lower.y, p_point.y), Math.Min(lower.z, p_point.z));
+			upper = new Vector3(Math.Max(upper.x, p_point.x), Math.Max(upper.y, p_point.y), Math.Max(upper.z, p_point.z));
+			m_center = (lower + upper) * 0.5f;
+			m_extents = (upper - lower) * 0.5f;
 		}
 	}
 
@@ -558,9 +558,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				double l_angle = s_random.NextDouble() * 2.0 * Math.PI;
-				double l_radius = Math.Sqrt(s_random.NextDouble());
-				return new Vector2((float)(Math.Cos(l_angle) * l_radius), (float)(Math.Sin(l_angle) * l_radius));
+				double angle = s_random.NextDouble() * 2.0 * Math.PI;
+				double radius = Math.Sqrt(s_random.NextDouble());
+				return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
 			}
 		}
 	}
