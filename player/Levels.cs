@@ -405,13 +405,8 @@ public static class Levels
 		label.font = s_font;
 		label.material = new Material(s_font.material);
 		label.alignment = TextAlignment.Center;
-		string[] lines = p_text.Split('\n');
-		int longest = 0;
-		foreach(string line in lines)
-		{
-			longest = Mathf.Max(longest, line.Length);
-		}
-		label.pixelOffset = new Vector2(-5 * longest, 10 * lines.Length);
+		Rect rect = label.GetScreenRect();
+		label.pixelOffset = new Vector2(rect.width / -2, rect.height / 2);
 		return label;
 	}
 

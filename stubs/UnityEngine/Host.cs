@@ -19,7 +19,7 @@ namespace UnityEngine
 		private static List<KeyValuePair<string, bool>> s_levelQueue = new List<KeyValuePair<string, bool>>();
 		private static Dictionary<string, Action> s_levels = new Dictionary<string, Action>();
 		internal static Dictionary<string, Object> s_resources = new Dictionary<string, Object>();
-		private static Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		private static Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		private static int s_building;
 		private static bool s_inFrame;
 		internal static int s_frame;
@@ -243,7 +243,7 @@ namespace UnityEngine
 		/// </summary>
 		internal static MethodInfo FindMethod(Type p_type, string p_name, int p_params)
 		{
-			string key = p_type.FullName + "." + p_name + "/" + p_params;
+			(Type, string, int) key = (p_type, p_name, p_params);
 			MethodInfo found;
 			if(s_methods.TryGetValue(key, out found))
 			{
