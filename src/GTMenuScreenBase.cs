@@ -73,9 +73,9 @@ public class GTMenuScreenBase : MonoBehaviour {
 	{
 		float t = 0;
 		float timePassed = 0;
-		// The loop uses <= so it runs one more frame after t reaches 1. The position is then
-		// snapped to p_end in case the last lerp overshot or fell short.
-		while(t <= 1)
+		// The loop ends on the frame t reaches 1, so a zero transition time ends after one frame.
+		// The position is then snapped to p_end in case the last lerp overshot or fell short.
+		while(t < 1)
 		{
 			if(m_transitionTime == 0)t = 1;
 			else t = timePassed/m_transitionTime;

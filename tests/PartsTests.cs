@@ -199,6 +199,19 @@ public class PartsTests
 	}
 
 	[Fact]
+	public void IngameMenuWithNoTransitionTimeSlidesInAndOutInAFrame()
+	{
+		TQGameController game;
+		TQMenuScreenIngameMenu m = IngameMenu(out game);
+		m.m_transitionTime = 0;
+		Play.Frames(0.1f);
+		Click(m.m_resume);
+		Play.Frames(0.1f);
+		Near(new Vector3(-1, 0, 0), m.transform.position);
+		Assert.Equal(TQGameController.GameState.Running, game.m_state);
+	}
+
+	[Fact]
 	public void IngameMenuIgnoresClicksWhileSlidingInAndBackToMenuQuitsAfter()
 	{
 		TQGameController game;
