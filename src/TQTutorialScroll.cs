@@ -50,13 +50,14 @@ public class TQTutorialScroll : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Same text is ignored. If the scroll is closed and idle, the text is set and opened directly.
+	/// Same text is ignored unless another text is queued. If the scroll is closed and idle, the
+	/// text is set and opened directly.
 	/// Otherwise it closes first, and Slide applies m_nextText and reopens once the close has
 	/// finished.
 	/// </summary>
 	public void SwitchText(string p_text)
 	{
-		if(p_text == m_text.text)return;
+		if(p_text == m_text.text && !m_switchText)return;
 		
 		if(m_state == ScrollTransitionState.Idle)
 		{

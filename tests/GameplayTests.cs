@@ -261,6 +261,13 @@ public class GameplayTests
 		s.Up();
 		s.Wait(2);
 		Assert.True(Shows(s, "Tap on Steve"));
+		// Deselected while the scroll still closes for the teabag hint: it reopens on Steve's.
+		s.Tap(steve.position);
+		s.Wait(0.1f);
+		s.Down(100, 100);
+		s.Up();
+		s.Wait(2);
+		Assert.True(Shows(s, "Tap on Steve"));
 
 		s = Play.Level(1, 2);
 		scroll = Play.Find<TQTutorialScroll>();
