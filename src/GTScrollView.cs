@@ -157,6 +157,10 @@ public class GTScrollView : MonoBehaviour {
 		tempScale.y = 1;
 		m_hitArea.transform.localScale = tempScale;
 		
+		Vector3 tempPos = m_hitArea.transform.localPosition;
+		tempPos.y = m_initialPos.y-0.5f;
+		m_hitArea.transform.localPosition = tempPos;
+		
 		transform.position = m_initialPos;
 	}
 	
@@ -176,7 +180,7 @@ public class GTScrollView : MonoBehaviour {
 		p_item.transform.localPosition = new Vector3(-m_hitArea.transform.localScale.x/2.0f + m_xMargin + p_item.Width/2.0f, 0.5f-currentHeight-p_item.Height/2.0f, 15);
 		
 		float bgChange = currentHeight+p_item.Height+m_yMargin;
-		// The hit area only grows, never shrinks. Clear resets its height to 1.
+		// The hit area only grows, never shrinks. Clear resets its height to 1 and its place to match.
 		if(m_hitArea.transform.localScale.y < bgChange)
 		{
 			Vector3 tempScale = m_hitArea.transform.localScale;

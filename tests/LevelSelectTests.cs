@@ -57,6 +57,8 @@ public class LevelSelectTests
 		Assert.Contains(s.Screen(), l => l.StartsWith("text \"Soon...\""));
 		Assert.Contains(s.Screen(), l => l.StartsWith("text \"?/?\""));
 		Assert.Empty(Buttons());
+		// The emptied list's hit area is back in the view, its top at the top edge.
+		Assert.Equal(1, Play.Find<GTScrollView>().UpperBounds.y, 3);
 		Assert.Equal(3, TQStateTracker.Instance.m_worldNr);
 	}
 
