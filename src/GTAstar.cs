@@ -167,7 +167,7 @@ public static class GTAstar {
     }
 
     // No path was found, return empty
-    if(p_end.Parent == null) {
+    if(p_end.Parent == null && p_end != p_start) {
       return path;
     }
 

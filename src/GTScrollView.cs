@@ -74,6 +74,7 @@ public class GTScrollView : MonoBehaviour {
 					if(m_hitArea.HitTest(Input.GetTouch(0).position))
 					{
 						m_isDraging = true;
+						StopAllCoroutines();
 						m_startDragMousePos =Camera.mainCamera.ScreenToViewportPoint(Input.GetTouch(0).position);
 						m_startDragViewPos = transform.position;
 						return;

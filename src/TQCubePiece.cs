@@ -8,7 +8,7 @@ public class TQCubePiece : MonoBehaviour
     Vector3 m_arrayPosition;
 
     /// <summary>
-    /// Static and reloaded in every Awake, so all pieces share the last loaded copies.
+    /// Static and shared by all pieces; the lit copy is made again only when the unlit material changes.
     /// </summary>
     static Material s_sharedMaterialUnlit;
     static Material s_sharedMaterialLit;
@@ -32,7 +32,9 @@ public class TQCubePiece : MonoBehaviour
     void Awake()
     {
         m_tiles = new Dictionary<CubeSide, TQTile>();
-        s_sharedMaterialUnlit = Resources.Load("Materials/mat_black") as Material;
+        Material unlit = Resources.Load("Materials/mat_black") as Material;
+        if (unlit == s_sharedMaterialUnlit && s_sharedMaterialLit != null) return;
+        s_sharedMaterialUnlit = unlit;
         // The lit material is a copy of the unlit one with a yellow emission.
         s_sharedMaterialLit = new Material(s_sharedMaterialUnlit);
         s_sharedMaterialLit.SetColor("_Emission", Color.yellow);

@@ -36,13 +36,15 @@ public class TQTile : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs per tile, so the static materials are reloaded and recreated for every tile; all tiles
-	/// end up sharing the last set created.
+	/// Runs per tile; the static lit and darkened copies are made again only when the world's
+	/// material changes, so all tiles share one set.
 	/// </summary>
 	void Awake() {
 		string lvl = TQStateTracker.Instance.m_worldNr.ToString();
 		string nameString = "World " + lvl + "/Materials/world" + lvl + "_shared_mat";
-		s_sharedMaterialNormal = Resources.Load(nameString) as Material;
+		Material normal = Resources.Load(nameString) as Material;
+		if (normal == s_sharedMaterialNormal && s_sharedMaterialLit != null) return;
+		s_sharedMaterialNormal = normal;
 		
 		s_sharedMaterialLit = new Material(s_sharedMaterialNormal);
 		s_sharedMaterialDarkened = new Material(s_sharedMaterialNormal);

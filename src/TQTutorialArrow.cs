@@ -69,7 +69,7 @@ public class TQTutorialArrow : MonoBehaviour {
 		// anchor.
 		float xzScale = Mathf.Abs(Mathf.Sin(m_timePassed));
 		
-		m_arrow.transform.localPosition = transform.forward * xzScale;
+		m_arrow.transform.localPosition = Vector3.forward * xzScale;
 		
 		m_timePassed += Time.deltaTime * m_speedMultiplier;
 	}

@@ -39,7 +39,7 @@ public class TQTutorialScroll : MonoBehaviour {
 		m_switchText = false;
 		
 		Material fontMaterial = GTFontManager.Instance.GetFontMaterial(GTFontManager.GTFont.Fondamento_Medium);
-		fontMaterial.color = Color.black;
+		fontMaterial.color = new Color(0, 0, 0, 0);
 		m_text.font = GTFontManager.Instance.GetFont(GTFontManager.GTFont.Fondamento_Medium); 
 		m_text.material = fontMaterial;
 	}
