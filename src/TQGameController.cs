@@ -103,7 +103,7 @@ public class TQGameController : MonoBehaviour
 		
 		if (m_isSteveSelected)
 		{
-			bool walks = piece != null && m_cube.IsPieceWalkable(piece);
+			bool walks = piece != null && piece != m_steve.ParentPiece && m_cube.IsPieceWalkable(piece);
 			if (walks)
 				m_steve.Walk(m_cube.GetPath(m_steve.ParentPiece, piece));
 			DeselectSteve();

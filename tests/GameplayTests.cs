@@ -268,6 +268,12 @@ public class GameplayTests
 		s.Up();
 		s.Wait(2);
 		Assert.True(Shows(s, "Tap on Steve"));
+		// A tap on his own tile deselects him too.
+		s.Tap(steve.position);
+		s.Wait(2);
+		s.Tap(steve.parent.position);
+		s.Wait(2);
+		Assert.True(Shows(s, "Tap on Steve"));
 
 		s = Play.Level(1, 2);
 		scroll = Play.Find<TQTutorialScroll>();
