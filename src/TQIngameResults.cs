@@ -107,7 +107,7 @@ public class TQIngameResults : MonoBehaviour
 		float timePassed = 0;
 		Color tmpCol = p_star.color;
 		bool hasFired = false;
-		while ( t <= 1.0f )
+		while ( t < 1.0f )
 		{
 			// t runs from 0 up past 1. Alpha follows t, so the star ends fully opaque after the
 			// loop.
@@ -140,7 +140,7 @@ public class TQIngameResults : MonoBehaviour
 	{
 		float t = 0;
 		float timePassed = 0;
-		while ( t <= 1.0f )
+		while ( t < 1.0f )
 		{
 			// A count time of zero or less shows the final score at once.
 			t = m_scoreCountTime > 0 ? timePassed/m_scoreCountTime : 1;

@@ -133,7 +133,7 @@ public class IngameTests
 	}
 
 	[Fact]
-	public void AStarFadesOverTheStarFadeTimeWhenTheScoreCountTimeIsZero()
+	public void AStarFadesOverItsOwnFadeTimeAndAZeroFadeTimeShowsEachStarAtOnce()
 	{
 		Session s = Play.Level(1, 1);
 		TQGameController game = Play.Find<TQGameController>();
@@ -143,6 +143,15 @@ public class IngameTests
 		// One frame to start, 0.3 s before the first star, then half its fade.
 		s.Wait(1f / 30 + 0.3f + 0.5f);
 		Assert.InRange(Play.Find<TQIngameResults>().m_star1.color.a, 0.3f, 0.7f);
+
+		// With no fade time each star shows at once and the next one follows.
+		s = Play.Level(1, 1);
+		s.Tap(Play.Find<TQGameController>().m_steve.transform.position);
+		s.Tap(Play.Piece(1, 1, 1).transform.position);
+		Play.Find<TQGameController>().m_resultsScreenPrefab.m_starFadeTime = 0;
+		Until(s, () => Play.Find<TQIngameResults>() != null);
+		s.Wait(1);
+		Assert.Equal(1f, Play.Find<TQIngameResults>().m_star3.color.a);
 	}
 
 	private static void Until(Session p_session, Func<bool> p_done)
