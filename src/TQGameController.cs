@@ -35,19 +35,19 @@ public class TQGameController : MonoBehaviour
 		get{
 			if (s_instance == null)
 			{
-				object[] undoIt = FindObjectsOfType(typeof(TQGameController));
+				object[] result = FindObjectsOfType(typeof(TQGameController));
 				
-				if (undoIt.Length <= 0)
+				if (result.Length <= 0)
 				{
 					Debug.LogError("There is no Gameobject for TQGameController active!");
 				}
-				else if (undoIt.Length > 1)
+				else if (result.Length > 1)
 				{
 					Debug.LogError("There is more than one instance of TQGameController active!");
 				}
 				else
 				{
-					s_instance = (TQGameController) undoIt[0];
+					s_instance = (TQGameController) result[0];
 				}
 			}
 			return s_instance;

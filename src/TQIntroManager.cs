@@ -35,19 +35,19 @@ public class TQIntroManager : MonoBehaviour
 		get{
 			if (s_instance == null)
 			{
-			  object[] undoIt = FindObjectsOfType(typeof(TQIntroManager));
+			  object[] result = FindObjectsOfType(typeof(TQIntroManager));
 
-			   if (undoIt.Length <= 0)
+			   if (result.Length <= 0)
 			   {
 			       Debug.LogError("There is no Gameobject for TQIntroManager active!");
 			   }
-			   else if (undoIt.Length > 1)
+			   else if (result.Length > 1)
 			   {
 			       Debug.LogError("There is more than one instance of TQIntroManager active!");
 			   }
 			   else
 			   {
-			       s_instance = (TQIntroManager) undoIt[0];
+			       s_instance = (TQIntroManager) result[0];
 			   }
 			}
 			return s_instance;

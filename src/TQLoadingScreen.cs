@@ -20,19 +20,19 @@ public class TQLoadingScreen : MonoBehaviour
 		get{
 			if (s_instance == null)
 			{
-			  object[] undoIt = FindObjectsOfType(typeof(TQLoadingScreen));
+			  object[] result = FindObjectsOfType(typeof(TQLoadingScreen));
 
-			   if (undoIt.Length <= 0)
+			   if (result.Length <= 0)
 			   {
 			       Debug.LogError("There is no Gameobject for TQGameController active!");
 			   }
-			   else if (undoIt.Length > 1)
+			   else if (result.Length > 1)
 			   {
 			       Debug.LogError("There is more than one instance of TQGameController active!");
 			   }
 			   else
 			   {
-			       s_instance = (TQLoadingScreen) undoIt[0];
+			       s_instance = (TQLoadingScreen) result[0];
 			   }
 			}
 			return s_instance;

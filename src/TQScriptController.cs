@@ -26,19 +26,19 @@ public class TQScriptController : MonoBehaviour
 		get{
 			if (s_instance == null)
 			{
-				object[] undoIt = FindObjectsOfType(typeof(TQScriptController));
+				object[] result = FindObjectsOfType(typeof(TQScriptController));
 				
-				if (undoIt.Length <= 0)
+				if (result.Length <= 0)
 				{
 					Debug.LogError("There is no Gameobject for TQScriptController active!");
 				}
-				else if (undoIt.Length > 1)
+				else if (result.Length > 1)
 				{
 					Debug.LogError("There is more than one instance of TQScriptController active!");
 				}
 				else
 				{
-					s_instance = (TQScriptController) undoIt[0];
+					s_instance = (TQScriptController) result[0];
 				}
 			}
 			return s_instance;
