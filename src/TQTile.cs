@@ -40,8 +40,8 @@ public class TQTile : MonoBehaviour {
 	/// material changes, so all tiles share one set.
 	/// </summary>
 	void Awake() {
-		string lvl = TQStateTracker.Instance.m_worldNr.ToString();
-		string nameString = "World " + lvl + "/Materials/world" + lvl + "_shared_mat";
+		string worldNr = TQStateTracker.Instance.m_worldNr.ToString();
+		string nameString = "World " + worldNr + "/Materials/world" + worldNr + "_shared_mat";
 		Material normal = Resources.Load(nameString) as Material;
 		if (normal == s_sharedMaterialNormal && s_sharedMaterialLit != null) return;
 		s_sharedMaterialNormal = normal;
