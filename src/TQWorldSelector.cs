@@ -118,7 +118,7 @@ public class TQWorldSelector : MonoBehaviour
 		else{
 			// Key name uses p_worldNum, the 1-based number of the previous world, whose solved
 			// levels are stored as a bitmask.
-			int solved = PlayerPrefs.GetInt("World" + (p_worldNum + 1 - 1).ToString() + "Solved");
+			int solved = PlayerPrefs.GetInt("World" + p_worldNum.ToString() + "Solved");
 			
 			// Unlocked only when all bits of the previous world are set; with 25 levels the mask
 			// is 2^25 - 1 = 33554431.
@@ -209,7 +209,7 @@ public class TQWorldSelector : MonoBehaviour
 			{
 				if(  Input.GetTouch (0).phase == TouchPhase.Ended || Input.GetTouch (0).phase == TouchPhase.Canceled )
 				{
-					Vector3 touchPosition = (Vector3)Input.GetTouch(0).position;
+					Vector3 touchPosition = Input.GetTouch(0).position;
 					
 					m_isDraging = false;
 					if( m_worldClicked )
