@@ -132,13 +132,10 @@ public class TQCube : MonoBehaviour
         m_selection1.Clear();
         m_selection2.Clear();
 
-        TQCubePiece piece;
-
         // Every piece is destroyed and LoadCube respawns the grid and tiles from the level file.
         foreach (var cubePiece in m_cubePieces)
         {
-            piece = cubePiece;
-            Destroy(piece.gameObject);
+            Destroy(cubePiece.gameObject);
         }
 
         LoadCube();
@@ -165,13 +162,13 @@ public class TQCube : MonoBehaviour
         {
             // Centres the grid on the cube origin; for size 3 and piece size 1, i = 0,1,2 gives x
             // = -1, 0, 1.
-            float x = (i + 0.5f - (float)m_cubeSize / 2f) * m_pieceSize;
+            float x = (i + 0.5f - m_cubeSize / 2f) * m_pieceSize;
             for (int j = 0; j < m_cubeSize; j++)
             {
-                float y = (j + 0.5f - (float)m_cubeSize / 2f) * m_pieceSize;
+                float y = (j + 0.5f - m_cubeSize / 2f) * m_pieceSize;
                 for (int k = 0; k < m_cubeSize; k++)
                 {
-                    float z = (k + 0.5f - (float)m_cubeSize / 2f) * m_pieceSize;
+                    float z = (k + 0.5f - m_cubeSize / 2f) * m_pieceSize;
 
                     GameObject cubePieceObj = Instantiate(m_cubePiece) as GameObject;
                     Vector3 position = new Vector3(x, y, z);
@@ -209,9 +206,9 @@ public class TQCube : MonoBehaviour
         CubeSide invertedP_side = (CubeSide)(~(int)p_side);
 
         // X unless the clicked side has the X flag, then Y.
-        CubeSide c1 = (CubeSide)((invertedP_side & CubeSide.X) == CubeSide.X ? 1 : 2);
+        CubeSide c1 = (invertedP_side & CubeSide.X) == CubeSide.X ? CubeSide.X : CubeSide.Y;
         // Z unless the clicked side has the Z flag, then Y.
-        CubeSide c2 = (CubeSide)((invertedP_side & CubeSide.Z) == CubeSide.Z ? 4 : 2);
+        CubeSide c2 = (invertedP_side & CubeSide.Z) == CubeSide.Z ? CubeSide.Z : CubeSide.Y;
         m_selection1.AddSelection(SelectPlane(p_arrayPosition, c1), c1);
         m_selection2.AddSelection(SelectPlane(p_arrayPosition, c2), c2);
 
@@ -242,12 +239,9 @@ public class TQCube : MonoBehaviour
 
     void DarkenAllTiles(bool p_doDarken)
     {
-        TQCubePiece piece;
-
         foreach (var cubePiece in m_cubePieces)
         {
-            piece = cubePiece;
-            piece.DarkenTiles(p_doDarken);
+            cubePiece.DarkenTiles(p_doDarken);
         }
     }
 
