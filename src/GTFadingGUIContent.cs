@@ -80,7 +80,7 @@ public class GTFadingGUIContent : MonoBehaviour {
 		{
 			// Time is added after the yield, so the first frame shows t = 0. With m_fadeTime at 0,
 			// t is NaN or infinite on the first frame. Only an infinite value clamps to 1.
-			t = timePassed/(float)m_fadeTime;
+			t = timePassed/m_fadeTime;
 			if(t >= 1)t = 1;
 			
 			float tempT = (p_doFadeIn ? t : 1-t);

@@ -29,7 +29,7 @@ public class TQTutorialArrow : MonoBehaviour {
 	void Start () {
 		m_timePassed = 0;
 		m_state = MotionState.None;
-		m_trailRenderer = GetComponentInChildren<TrailRenderer>() as TrailRenderer;
+		m_trailRenderer = GetComponentInChildren<TrailRenderer>();
 		m_trailRenderer.enabled = false;
 	}
 	
@@ -112,7 +112,7 @@ public class TQTutorialArrow : MonoBehaviour {
 			yield return MoveTo(p_start, m_arrow.transform.forward);
 			
 			m_trailRenderer.enabled = false;
-			m_trailRenderer.transform.parent = m_arrow.gameObject.transform;
+			m_trailRenderer.transform.parent = m_arrow.transform;
 			m_trailRenderer.transform.localPosition = Vector3.zero;
 		}
 	}
