@@ -66,7 +66,7 @@ public class GTFlippingPage : MonoBehaviour {
     // Scales the page width by the screen aspect ratio relative to 3:2, where the ratio is width /
     // (height/2). For example, 960x640 gives ratio 3 and factor 1.
     int h = Screen.height/2;
-    float ratio = ((float)Screen.width/(float)h);
+    float ratio = (float)Screen.width/h;
     float widthFactor = ratio / 3.0f;
     Debug.Log("Width Factor:" + widthFactor);
 
@@ -246,13 +246,11 @@ public class GTFlippingPage : MonoBehaviour {
     m_meshFilterBack.mesh.vertices = newVertices;
 
     // Correct for normals starting
-    Vector3 temp;
     // The back faces are reversed, so the front normals are negated to keep lighting consistent on
     // the back.
     Vector3[] fnor = new Vector3[m_meshFilterFront.mesh.normals.Length];
     for(int n = 0; n < m_meshFilterFront.mesh.normals.Length; n++) {
-      temp = m_meshFilterFront.mesh.normals[n];
-      fnor[n] = temp * -1.0f;
+      fnor[n] = m_meshFilterFront.mesh.normals[n] * -1.0f;
     }
 
     // Set the normals

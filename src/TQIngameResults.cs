@@ -112,8 +112,7 @@ public class TQIngameResults : MonoBehaviour
 			// t runs from 0 up past 1. Alpha follows t, so the star ends fully opaque after the
 			// loop.
 			t = m_starFadeTime > 0 ? timePassed/m_starFadeTime : 1;
-			float alpha = t;
-			tmpCol.a = alpha;
+			tmpCol.a = t;
 			p_star.color = tmpCol;
 			// Fires the sparkle at most once per star, on the first frame of the fade.
 			if ( !hasFired && t < 0.3f )

@@ -37,8 +37,6 @@ public class TQTutorial1Script : MonoBehaviour {
     m_scroll = m_parent.m_scroll;
 
     // Start the first objective
-    GameObject steve = m_parent.Steve;
-
     m_arrowTarget = TQScriptController.ArrowTarget.None;
     m_scroll.SwitchText("Touch and drag outside cube to rotate camera");
 
