@@ -210,7 +210,7 @@ namespace UnityEngine
 			{
 				foreach(GameObject go in s_objects.ToArray())
 				{
-					if(go.InScene && go.transform.parent == null && !go.m_keep)
+					if(go.InScene && go.transform.parent == null)
 					{
 						DestroyNow(go);
 					}
@@ -524,7 +524,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		/// <summary>
-		/// Destroys every scene object not kept by DontDestroyOnLoad and builds the level (at the end of the frame).
+		/// Destroys every scene object and builds the level (at the end of the frame).
 		/// </summary>
 		public static void LoadLevel(string p_name)
 		{
@@ -592,11 +592,6 @@ namespace UnityEngine
 		public TouchPhase phase
 		{
 			get { return m_phase; }
-		}
-
-		public int fingerId
-		{
-			get { return 0; }
 		}
 	}
 

@@ -16,26 +16,12 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero => new Vector2(0f, 0f);
-		public static Vector2 one => new Vector2(1f, 1f);
 
 		public float sqrMagnitude => x * x + y * y;
-		public float magnitude => (float)Math.Sqrt(x * x + y * y);
-
-		public Vector2 normalized
-		{
-			get
-			{
-				float mag = magnitude;
-				return mag > 1e-5f ? this / mag : zero;
-			}
-		}
 
 		public static Vector2 operator +(Vector2 p_a, Vector2 p_b) => new Vector2(p_a.x + p_b.x, p_a.y + p_b.y);
 		public static Vector2 operator -(Vector2 p_a, Vector2 p_b) => new Vector2(p_a.x - p_b.x, p_a.y - p_b.y);
-		public static Vector2 operator -(Vector2 p_a) => new Vector2(-p_a.x, -p_a.y);
 		public static Vector2 operator *(Vector2 p_a, float p_d) => new Vector2(p_a.x * p_d, p_a.y * p_d);
-		public static Vector2 operator *(float p_d, Vector2 p_a) => new Vector2(p_a.x * p_d, p_a.y * p_d);
-		public static Vector2 operator /(Vector2 p_a, float p_d) => new Vector2(p_a.x / p_d, p_a.y / p_d);
 		public static bool operator ==(Vector2 p_a, Vector2 p_b) => (p_a - p_b).sqrMagnitude < 9.99999944E-11f;
 		public static bool operator !=(Vector2 p_a, Vector2 p_b) => !(p_a == p_b);
 		public static implicit operator Vector3(Vector2 p_v) => new Vector3(p_v.x, p_v.y, 0f);
@@ -47,9 +33,7 @@ namespace UnityEngine
 			return new Vector2(p_a.x + (p_b.x - p_a.x) * p_t, p_a.y + (p_b.y - p_a.y) * p_t);
 		}
 
-		public static float Dot(Vector2 p_a, Vector2 p_b) => p_a.x * p_b.x + p_a.y * p_b.y;
 		public static float Angle(Vector2 p_a, Vector2 p_b) => Vector3.Angle(p_a, p_b);
-		public static float Distance(Vector2 p_a, Vector2 p_b) => (p_a - p_b).magnitude;
 
 		public override bool Equals(object p_other) => p_other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
 		public override int GetHashCode() => HashCode.Combine(x, y);
@@ -69,18 +53,10 @@ namespace UnityEngine
 			z = p_z;
 		}
 
-		public Vector3(float p_x, float p_y)
-		{
-			x = p_x;
-			y = p_y;
-			z = 0f;
-		}
-
 		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
 		public static Vector3 down => new Vector3(0f, -1f, 0f);
-		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
@@ -256,8 +232,6 @@ namespace UnityEngine
 			return result >= 360f ? 0f : result;
 		}
 
-		public static Quaternion LookRotation(Vector3 p_forward) => LookRotation(p_forward, Vector3.up);
-
 		public static Quaternion LookRotation(Vector3 p_forward, Vector3 p_up)
 		{
 			Vector3 f = p_forward.normalized;
@@ -315,35 +289,11 @@ namespace UnityEngine
 				p_a.z + (p_b.z - p_a.z) * p_t, p_a.w + (p_b.w - p_a.w) * p_t));
 		}
 
-		public static Quaternion Slerp(Quaternion p_a, Quaternion p_b, float p_t)
-		{
-			p_t = Mathf.Clamp01(p_t);
-			float dot = Dot(p_a, p_b);
-			if (dot < 0f)
-			{
-				p_b = new Quaternion(-p_b.x, -p_b.y, -p_b.z, -p_b.w);
-				dot = -dot;
-			}
-			if (dot > 0.9995f)
-			{
-				return Lerp(p_a, p_b, p_t);
-			}
-			double theta = Math.Acos(dot);
-			double sin = Math.Sin(theta);
-			float wa = (float)(Math.Sin((1 - p_t) * theta) / sin);
-			float wb = (float)(Math.Sin(p_t * theta) / sin);
-			return Normalized(new Quaternion(p_a.x * wa + p_b.x * wb, p_a.y * wa + p_b.y * wb,
-				p_a.z * wa + p_b.z * wb, p_a.w * wa + p_b.w * wb));
-		}
-
 		public static Quaternion Inverse(Quaternion p_q)
 		{
 			float n = Dot(p_q, p_q);
 			return new Quaternion(-p_q.x / n, -p_q.y / n, -p_q.z / n, p_q.w / n);
 		}
-
-		public static float Angle(Quaternion p_a, Quaternion p_b) =>
-			(float)(Math.Acos(Math.Min(Math.Abs(Dot(p_a, p_b)), 1f)) * 2.0 * Mathf.Rad2Deg);
 
 		public override bool Equals(object p_other) =>
 			p_other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
@@ -377,11 +327,6 @@ namespace UnityEngine
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-		public static Color red => new Color(1f, 0f, 0f, 1f);
-		public static Color green => new Color(0f, 1f, 0f, 1f);
-		public static Color blue => new Color(0f, 0f, 1f, 1f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 
 		public static Color Lerp(Color p_a, Color p_b, float p_t)
@@ -391,9 +336,6 @@ namespace UnityEngine
 				p_a.b + (p_b.b - p_a.b) * p_t, p_a.a + (p_b.a - p_a.a) * p_t);
 		}
 
-		public static Color operator *(Color p_c, float p_d) => new Color(p_c.r * p_d, p_c.g * p_d, p_c.b * p_d, p_c.a * p_d);
-		public static Color operator *(Color p_a, Color p_b) => new Color(p_a.r * p_b.r, p_a.g * p_b.g, p_a.b * p_b.b, p_a.a * p_b.a);
-		public static Color operator +(Color p_a, Color p_b) => new Color(p_a.r + p_b.r, p_a.g + p_b.g, p_a.b + p_b.b, p_a.a + p_b.a);
 		public static Color operator -(Color p_a, Color p_b) => new Color(p_a.r - p_b.r, p_a.g - p_b.g, p_a.b - p_b.b, p_a.a - p_b.a);
 
 		public static bool operator ==(Color p_a, Color p_b)
@@ -450,18 +392,9 @@ namespace UnityEngine
 		}
 
 		public Vector3 center { get => m_center; set => m_center = value; }
-		public Vector3 size { get => m_extents * 2f; set => m_extents = value * 0.5f; }
 		public Vector3 extents { get => m_extents; set => m_extents = value; }
 		public Vector3 min => m_center - m_extents;
 		public Vector3 max => m_center + m_extents;
-
-		public bool Contains(Vector3 p_point)
-		{
-			Vector3 lower = min;
-			Vector3 upper = max;
-			return p_point.x >= lower.x && p_point.x <= upper.x && p_point.y >= lower.y && p_point.y <= upper.y
-				&& p_point.z >= lower.z && p_point.z <= upper.z;
-		}
 
 		public void Encapsulate(Vector3 p_point)
 		{
@@ -496,63 +429,28 @@ namespace UnityEngine
 		public const float PI = 3.14159274f;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float p_f) => Math.Abs(p_f);
-		public static int Abs(int p_i) => Math.Abs(p_i);
 		public static float Sin(float p_f) => (float)Math.Sin(p_f);
 		public static float Cos(float p_f) => (float)Math.Cos(p_f);
 		public static float Tan(float p_f) => (float)Math.Tan(p_f);
 		public static float Asin(float p_f) => (float)Math.Asin(p_f);
-		public static float Acos(float p_f) => (float)Math.Acos(p_f);
-		public static float Atan(float p_f) => (float)Math.Atan(p_f);
-		public static float Atan2(float p_y, float p_x) => (float)Math.Atan2(p_y, p_x);
 		public static float Sqrt(float p_f) => (float)Math.Sqrt(p_f);
 		public static float Pow(float p_f, float p_p) => (float)Math.Pow(p_f, p_p);
-		public static float Exp(float p_f) => (float)Math.Exp(p_f);
-		public static float Log(float p_f) => (float)Math.Log(p_f);
 		public static float Round(float p_f) => (float)Math.Round(p_f);
-		public static float Floor(float p_f) => (float)Math.Floor(p_f);
-		public static float Ceil(float p_f) => (float)Math.Ceiling(p_f);
 		public static int RoundToInt(float p_f) => (int)Math.Round(p_f);
-		public static int FloorToInt(float p_f) => (int)Math.Floor(p_f);
-		public static int CeilToInt(float p_f) => (int)Math.Ceiling(p_f);
 		public static float Sign(float p_f) => p_f >= 0f ? 1f : -1f;
-		public static float Min(float p_a, float p_b) => p_a < p_b ? p_a : p_b;
-		public static int Min(int p_a, int p_b) => p_a < p_b ? p_a : p_b;
 		public static float Max(float p_a, float p_b) => p_a > p_b ? p_a : p_b;
-		public static int Max(int p_a, int p_b) => p_a > p_b ? p_a : p_b;
 		public static float Clamp(float p_value, float p_min, float p_max) => p_value < p_min ? p_min : (p_value > p_max ? p_max : p_value);
-		public static int Clamp(int p_value, int p_min, int p_max) => p_value < p_min ? p_min : (p_value > p_max ? p_max : p_value);
 		public static float Clamp01(float p_value) => Clamp(p_value, 0f, 1f);
 		public static float Lerp(float p_a, float p_b, float p_t) => p_a + (p_b - p_a) * Clamp01(p_t);
-		public static float InverseLerp(float p_a, float p_b, float p_value) => p_a == p_b ? 0f : Clamp01((p_value - p_a) / (p_b - p_a));
-		public static float Repeat(float p_t, float p_length) => p_t - Floor(p_t / p_length) * p_length;
-
-		public static bool Approximately(float p_a, float p_b) =>
-			Math.Abs(p_b - p_a) < Math.Max(1e-6f * Math.Max(Math.Abs(p_a), Math.Abs(p_b)), Epsilon * 8f);
 	}
 
 	public static class Random
 	{
 		private static System.Random s_random = new System.Random();
-		private static int s_seed;
-
-		public static int seed
-		{
-			get => s_seed;
-			set
-			{
-				s_seed = value;
-				s_random = new System.Random(value);
-			}
-		}
 
 		public static float value => (float)s_random.NextDouble();
-
-		public static float Range(float p_min, float p_max) => p_min + (p_max - p_min) * value;
-		public static int Range(int p_min, int p_max) => p_max <= p_min ? p_min : s_random.Next(p_min, p_max);
 
 		public static Vector2 insideUnitCircle
 		{

@@ -84,15 +84,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DontDestroyOnLoad(Object p_object)
-		{
-			GameObject go = p_object is Component ? ((Component)p_object).gameObject : p_object as GameObject;
-			if(go != null)
-			{
-				go.transform.root.gameObject.m_keep = true;
-			}
-		}
-
 		public static Object FindObjectOfType(Type p_type)
 		{
 			Object[] found = FindObjectsOfType(p_type);
@@ -133,7 +124,6 @@ namespace UnityEngine
 		internal List<Component> m_components = new List<Component>();
 		internal bool m_active = true;
 		internal bool m_isPrefabRoot;
-		internal bool m_keep;
 
 		public string tag = "Untagged";
 
@@ -153,11 +143,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return (Transform)m_components[0]; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool active
@@ -273,11 +258,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string p_methodName)
-		{
-			SendMessage(p_methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string p_methodName, object p_value)
 		{
 			SendMessage(p_methodName, p_value, SendMessageOptions.RequireReceiver);
@@ -373,11 +353,6 @@ namespace UnityEngine
 		{
 		}
 
-		public Component GetComponent(Type p_type)
-		{
-			return m_gameObject.GetComponent(p_type);
-		}
-
 		public T GetComponent<T>() where T : Component
 		{
 			return m_gameObject.GetComponent<T>();
@@ -393,11 +368,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponentsInChildren<T>();
 		}
 
-		public void SendMessage(string p_methodName)
-		{
-			m_gameObject.SendMessage(p_methodName);
-		}
-
 		public void SendMessage(string p_methodName, object p_value)
 		{
 			m_gameObject.SendMessage(p_methodName, p_value);
@@ -406,11 +376,6 @@ namespace UnityEngine
 		public void SendMessage(string p_methodName, SendMessageOptions p_options)
 		{
 			m_gameObject.SendMessage(p_methodName, p_options);
-		}
-
-		public void SendMessage(string p_methodName, object p_value, SendMessageOptions p_options)
-		{
-			m_gameObject.SendMessage(p_methodName, p_value, p_options);
 		}
 
 		public void SendMessageUpwards(string p_methodName)
@@ -657,11 +622,6 @@ namespace UnityEngine
 		{
 			Vector3 inParent = m_parent == null ? p_point : m_parent.InverseTransformPoint(p_point);
 			return Divide(Quaternion.Inverse(m_localRotation) * (inParent - m_localPosition), m_localScale);
-		}
-
-		public Vector3 TransformDirection(Vector3 p_direction)
-		{
-			return rotation * p_direction;
 		}
 
 		public Vector3 InverseTransformDirection(Vector3 p_direction)
